@@ -1,14 +1,14 @@
 namespace Pelsaza.Organizer.Models
 {
     /// <summary>
-    /// Side menu destinations; Logout ends the session rather than opening a page.
+    /// Side menu destinations; LOGIN ends the session by opening the sign-in page.
     /// </summary>
     public enum MenuItemType
     {
-        CentralPage,
+        CENTRAL,
         Map,
-        About,
-        PrivacyPolicy,
-        Logout
+        ABOUT,
+        PRIVACY_POLICY,
+        LOGIN
     }
 }

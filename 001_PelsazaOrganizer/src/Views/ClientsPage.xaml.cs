@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 using Pelsaza.Organizer.Models;
 using Pelsaza.Organizer.ViewModels;
 using Pelsaza.Organizer.ViewModels.Base;
-using Pelsaza.Organizer.Common.Helpers;
 
 namespace Pelsaza.Organizer.Views
 {

@@ -9,6 +9,9 @@ namespace Pelsaza.Organizer.Views
 {
     public partial class FloorPlan : ContentPage
     {
+        private Grid canvasGrid;
+        private SKCanvasView canvasView;
+
         /// <summary>
         /// Builds the page in code; later siblings in rootLayout draw over the canvas.
         /// </summary>

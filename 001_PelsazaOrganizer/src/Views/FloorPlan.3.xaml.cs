@@ -11,14 +11,8 @@ namespace Pelsaza.Organizer.Views
 
         public FloorPlan()
         {
-            // Builds the page from FloorPlan.xaml; this must run before any named element is used.
+            // Builds the page in code (FloorPlan.2.xaml.cs); this must run before any named element is used.
             InitializeComponent();
-        }
-
-        public FloorPlan(string base64)
-        {
-            InitializeComponent();
-
         }
     }
 }

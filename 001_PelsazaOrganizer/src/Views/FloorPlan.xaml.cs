@@ -159,24 +159,24 @@ namespace Pelsaza.Organizer.Views
             // spacing and is not scaled with the elements. The extra 1 adds a line at or past the
             // right edge. With a 1080-pixel width and a square size of 40, that gives 28 lines, at
             // 0 through 1080.
-            var width = (int)((size.Width / FloorPlanViewModel.BaseFloorPlanElement.GetGridSquareSize(SKMatrix.MakeIdentity())) + 1);
+            var width = (int)((size.Width / BaseFloorPlanElement.GetGridSquareSize(SKMatrix.MakeIdentity())) + 1);
             for (int column = 0; column < width; column++)
             {
                 canvas.DrawLine
                     (
-                        new SKPoint(FloorPlanViewModel.BaseFloorPlanElement.GetGridSquareSize(SKMatrix.MakeIdentity()) * column, 0),
-                        new SKPoint(FloorPlanViewModel.BaseFloorPlanElement.GetGridSquareSize(SKMatrix.MakeIdentity()) * column, size.Height),
+                        new SKPoint(BaseFloorPlanElement.GetGridSquareSize(SKMatrix.MakeIdentity()) * column, 0),
+                        new SKPoint(BaseFloorPlanElement.GetGridSquareSize(SKMatrix.MakeIdentity()) * column, size.Height),
                         gridPaint
                         );
             }
 
-            var height = (int)((size.Height / FloorPlanViewModel.BaseFloorPlanElement.GetGridSquareSize(SKMatrix.MakeIdentity())) + 1);
+            var height = (int)((size.Height / BaseFloorPlanElement.GetGridSquareSize(SKMatrix.MakeIdentity())) + 1);
             for (int column = 0; column < height; column++)
             {
                 canvas.DrawLine
                     (
-                        new SKPoint(0,FloorPlanViewModel.BaseFloorPlanElement.GetGridSquareSize(SKMatrix.MakeIdentity()) * column),
-                        new SKPoint(size.Width, FloorPlanViewModel.BaseFloorPlanElement.GetGridSquareSize(SKMatrix.MakeIdentity()) * column),
+                        new SKPoint(0,BaseFloorPlanElement.GetGridSquareSize(SKMatrix.MakeIdentity()) * column),
+                        new SKPoint(size.Width, BaseFloorPlanElement.GetGridSquareSize(SKMatrix.MakeIdentity()) * column),
                         gridPaint
                         );
             }

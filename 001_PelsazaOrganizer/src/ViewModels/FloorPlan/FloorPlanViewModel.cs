@@ -339,7 +339,7 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan
 
             // A zero point from ShouldSnap means no snap target, so the raw point is kept; a real
             // snap to the origin would be ignored too.
-            var shouldSnapPoint = TouchPoint.ShouldSnap(point, this.PathDataList, null, this.Matrix);
+            var shouldSnapPoint = TouchPoint.ShouldSnap(point, this.PathDataList, null, this.Matrix, null);
             point = shouldSnapPoint != default(SKPoint) ? shouldSnapPoint : point;
             var newElement = FloorPlanElementFactory.Create(tool, point, dialogResult);
 

@@ -14,7 +14,7 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
         {
             // Three points: start, quadratic control and end, in the order RedrawPath uses.
             // Created as non-touchable.
-            this.TouchPoints = this.CreateTouchPoints(3, startPoint, 10, isRoom: true, isTouchable: false);
+            this.TouchPoints = this.CreateTouchPoints(3, startPoint, 10, isTilted: true, textObjects: false);
             this.Priority = 0;
         }
 

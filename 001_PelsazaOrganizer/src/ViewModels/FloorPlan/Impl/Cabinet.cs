@@ -13,7 +13,7 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
         {
             // Two points are opposite corners of the rectangle; either order works since Decorate
             // reads the bounds.
-            this.TouchPoints = this.CreateTouchPoints(2, startPoint, 10, isRoom: true);
+            this.TouchPoints = this.CreateTouchPoints(2, startPoint, 10, isTilted: true);
         }
 
         public override SKPaint DefaultPaint => new SKPaint()

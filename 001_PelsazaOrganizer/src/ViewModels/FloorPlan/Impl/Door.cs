@@ -42,7 +42,7 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
 
         public Door(SKPoint startPoint)
         {
-            this.TouchPoints = this.CreateTouchPoints(2, startPoint, 10, isRoom: false);
+            this.TouchPoints = this.CreateTouchPoints(2, startPoint, 10, isTilted: false);
         }
 
         protected override void RedrawPath(SKCanvas canvas)

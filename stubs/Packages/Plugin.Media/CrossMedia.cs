@@ -1,0 +1,67 @@
+// Stand-in for Xam.Plugin.Media (not served here), with only the members the app calls. The phone
+// that runs the app sets Current to its own camera and gallery.
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using Plugin.Media.Abstractions;
+
+namespace Plugin.Media.Abstractions
+{
+    public enum PhotoSize
+    {
+        Full,
+        Small,
+    }
+
+    public class PickMediaOptions
+    {
+        public PhotoSize PhotoSize { get; set; }
+    }
+
+    public class StoreCameraMediaOptions
+    {
+        public string Directory { get; set; }
+        public string Name { get; set; }
+        public bool SaveToAlbum { get; set; }
+        public PhotoSize PhotoSize { get; set; }
+    }
+
+    public sealed class MediaFile : IDisposable
+    {
+        private readonly Func<Stream> streamGetter;
+
+        public MediaFile(string path, Func<Stream> streamGetter)
+        {
+            Path = path;
+            this.streamGetter = streamGetter;
+        }
+
+        public string Path { get; }
+
+        public Stream GetStream()
+        {
+            return streamGetter();
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public interface IMedia
+    {
+        bool IsCameraAvailable { get; }
+        bool IsTakePhotoSupported { get; }
+        bool IsPickPhotoSupported { get; }
+        Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options);
+        Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null);
+    }
+}
+
+namespace Plugin.Media
+{
+    public static class CrossMedia
+    {
+        public static IMedia Current { get; set; }
+    }
+}
