@@ -1,0 +1,88 @@
+// The user's part for a run: reads commands, acts on the stand-in phone, and prints the screen once
+// it settles. "help" lists the commands.
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Plugin.Permissions.Abstractions;
+using TouchTracking;
+
+namespace StandInPhone
+{
+    public static partial class Phone
+    {
+        private const string Help = @"show | dialogs | tap TEXT [@ ROW] | menu ITEM | enter FIELD = TEXT | pick TITLE = ITEM
+answer BUTTON [= TEXT] | press TEXT | release TEXT | touch pressed|moved|released X Y [ID]
+photo PATH|none | nocamera | deny PERMISSION | back | wait SECONDS | quit";
+
+        public static void RunConsole(TextReader input, TextWriter output)
+        {
+            output.WriteLine(Settled());
+            var opened = new System.Collections.Generic.List<Uri>();
+            string line;
+            while ((line = input.ReadLine()) != null)
+            {
+                var words = line.Trim().Split(' ', 2);
+                var rest = words.Length > 1 ? words[1].Trim() : string.Empty;
+                string Left(string separator) => rest.Split(separator)[0].Trim();
+                string Right(string separator) => rest.Contains(separator) ? rest.Split(separator, 2)[1].Trim() : null;
+                try
+                {
+                    switch (words[0])
+                    {
+                        case "": continue;
+                        case "quit": return;
+                        case "help": output.WriteLine(Help); continue;
+                        case "dialogs": Dialogs.ToList().ForEach(output.WriteLine); continue;
+                        case "show": break;
+                        case "tap": Tap(Left("@"), Right("@")); break;
+                        case "menu": TapMenu(rest); break;
+                        case "enter": Enter(Left("="), Right("=") ?? string.Empty); break;
+                        case "pick": Pick(Left("="), Right("=")); break;
+                        case "answer": Answer(Left("="), Right("=")); break;
+                        case "press": Hold(rest, true); break;
+                        case "release": Hold(rest, false); break;
+                        case "back": output.WriteLine(Back() ? "(handled)" : "(app closed)"); break;
+                        case "photo": NextPhoto = rest == "none" ? null : Path.GetFullPath(rest); break;
+                        case "nocamera": HasCamera = false; break;
+                        case "deny": Deny(Enum.Parse<Permission>(rest, true)); break;
+                        case "wait": Thread.Sleep(TimeSpan.FromSeconds(double.Parse(rest))); break;
+                        case "touch":
+                            var args = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                            Touch(Enum.Parse<TouchActionType>(args[0], true), double.Parse(args[1]), double.Parse(args[2]), args.Length > 3 ? long.Parse(args[3]) : 1);
+                            break;
+                        default: output.WriteLine(Help); continue;
+                    }
+                }
+                catch (Exception e)
+                {
+                    output.WriteLine($"! {e.Message}");
+                }
+
+                output.WriteLine(Settled());
+                foreach (var uri in OpenedUris.Except(opened).ToList())
+                {
+                    output.WriteLine($"(opened {uri})");
+                    opened.Add(uri);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The screen once it has stopped changing for a second and a half, or after eight seconds.
+        /// </summary>
+        private static string Settled()
+        {
+            var screen = Describe();
+            for (int stable = 0, waited = 0; stable < 15 && waited < 8000; waited += 100)
+            {
+                Thread.Sleep(100);
+                var now = Describe();
+                stable = now == screen ? stable + 1 : 0;
+                screen = now;
+            }
+
+            return screen;
+        }
+    }
+}
