@@ -7,10 +7,10 @@ namespace Pelsaza.Organizer.Services.Configurations
   {
     public Endpoints Endpoints => new Endpoints
     {
-      BaseAddress = "https://api.organizer.example/api/v1",
+      BaseAddress = OrganizerHost.Apply("https://api.organizer.example/api/v1"),
       Nomenclatures = "/Nomenclatures/{0}",
       Login = "/Authentication",
-      SignIn = "https://organizer.example/bg/Account/SignIn",
+      SignIn = OrganizerHost.Apply("https://organizer.example/bg/Account/SignIn"),
       Clients = "/Clients",
       SaveOffer = "/Offers",
       SaveNote = "/Notes",

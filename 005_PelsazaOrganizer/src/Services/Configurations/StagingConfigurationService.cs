@@ -7,7 +7,7 @@ namespace Pelsaza.Organizer.Services.Configurations
   {
     public Endpoints Endpoints => new Endpoints
     {
-      BaseAddress = "http://api.staging.example/api/v1",
+      BaseAddress = OrganizerHost.Apply("http://api.staging.example/api/v1"),
       Nomenclatures = "/Nomenclatures/{0}",
       Login = "/Authentication",
       SignIn = "",
