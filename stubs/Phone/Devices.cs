@@ -121,6 +121,8 @@ namespace StandInPhone
                 Phone.DeniedPermissions.Contains(p) ? PermissionStatus.Denied : PermissionStatus.Granted));
 
         public void Deny(Permission permission) => statuses[permission] = PermissionStatus.Denied;
+
+        public void Allow(Permission permission) => statuses.TryRemove(permission, out _);
     }
 
     /// <summary>

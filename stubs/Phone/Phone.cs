@@ -171,6 +171,15 @@ namespace StandInPhone
             permissions.Deny(permission);
         }
 
+        /// <summary>
+        /// The user allows a permission again in the phone's settings.
+        /// </summary>
+        public static void Allow(Permission permission)
+        {
+            DeniedPermissions.Remove(permission);
+            permissions.Allow(permission);
+        }
+
         internal static Dialog Show(string kind, string title, string message, params string[] buttons)
         {
             var dialog = new Dialog(kind, title, message, buttons);
