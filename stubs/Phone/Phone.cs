@@ -16,7 +16,7 @@ namespace StandInPhone
 {
     public sealed class Dialog
     {
-        private readonly TaskCompletionSource<string> answer = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
+        private readonly TaskCompletionSource<string> answer = new TaskCompletionSource<string>();
 
         internal Dialog(string kind, string title, string message, IEnumerable<string> buttons)
         {
@@ -65,6 +65,7 @@ namespace StandInPhone
         private static Application application;
         private static bool updating;
         private static bool updateAgain;
+        private static int updatingThread;
 
         public static string AppDataFolder { get; private set; }
 
@@ -125,12 +126,12 @@ namespace StandInPhone
             MessagingCenter.Subscribe<Page, AlertArguments>(Gate, Page.AlertSignalName, (page, args) =>
             {
                 var dialog = Show("alert", args.Title, args.Message, args.Accept, args.Cancel);
-                dialog.Answer.ContinueWith(t => args.SetResult(t.Result == args.Accept && args.Accept != null));
+                dialog.Answer.ContinueWith(t => args.SetResult(t.Result == args.Accept && args.Accept != null), TaskContinuationOptions.ExecuteSynchronously);
             });
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(Gate, Page.ActionSheetSignalName, (page, args) =>
             {
                 var dialog = Show("sheet", args.Title, null, args.Buttons.Concat(new[] { args.Destruction, args.Cancel }).ToArray());
-                dialog.Answer.ContinueWith(t => args.SetResult(t.Result));
+                dialog.Answer.ContinueWith(t => args.SetResult(t.Result), TaskContinuationOptions.ExecuteSynchronously);
             });
         }
 
@@ -229,6 +230,13 @@ namespace StandInPhone
         {
             lock (Gate)
             {
+                // An update on another thread is waited for; one nested in this thread's own
+                // update (a page pushing another as it appears) makes that update run again.
+                while (updating && updatingThread != Environment.CurrentManagedThreadId)
+                {
+                    System.Threading.Monitor.Wait(Gate);
+                }
+
                 if (updating)
                 {
                     updateAgain = true;
@@ -236,6 +244,7 @@ namespace StandInPhone
                 }
 
                 updating = true;
+                updatingThread = Environment.CurrentManagedThreadId;
             }
 
             try
@@ -283,6 +292,7 @@ namespace StandInPhone
                 lock (Gate)
                 {
                     updating = false;
+                    System.Threading.Monitor.PulseAll(Gate);
                 }
             }
         }

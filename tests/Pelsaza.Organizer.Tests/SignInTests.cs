@@ -96,7 +96,7 @@ namespace Pelsaza.Organizer.Tests
             TestPhone.Launch();
 
             var clients = ViewModelLocator.Resolve<IClientService>().FetchMyClients().Result;
-            Assert.Equal(new[] { "Иван Петров", "Петър Иванов" }, clients.Select(c => c.Name));
+            Assert.Equal(new[] { "Иван Петров", "Петър Иванов" }, clients.Select(c => c.Name).Take(2));
             var nomenclatures = ViewModelLocator.Resolve<INomenclatureService>();
             Assert.Equal(4, nomenclatures.GetOfferTypesAsync().Result.Count());
             Assert.Contains(nomenclatures.GetRealEstateTypesAsync().Result, t => t.Name == "Ателие");

@@ -51,6 +51,7 @@ namespace Pelsaza.Organizer.ViewModels
         {
             Client = client;
             OnPropertyChanged(nameof(Client));
+            OnPropertyChanged(nameof(PageTitle));
         }
 
         bool isListEmpty;

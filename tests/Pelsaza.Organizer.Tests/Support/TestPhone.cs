@@ -47,7 +47,7 @@ namespace Pelsaza.Organizer.Tests.Support
             SecureStorage.SetAsync("accepted_terms", "true").Wait();
             if (signedIn)
             {
-                SecureStorage.SetAsync("oauth_token", token ?? NewToken()).Wait();
+                SecureStorage.SetAsync("oauth_token", token ?? Token()).Wait();
             }
 
             App.SelectedCall = null;
@@ -64,7 +64,7 @@ namespace Pelsaza.Organizer.Tests.Support
             {
                 if (waited > milliseconds)
                 {
-                    throw new Xunit.Sdk.XunitException($"Gave up waiting for {what ?? "the condition"}.\n{Phone.Describe()}");
+                    throw new Xunit.Sdk.XunitException($"Gave up waiting for {what ?? "the condition"}.\n{Phone.Describe()}\n{string.Join("\n", Phone.Dialogs.TakeLast(4))}");
                 }
 
                 Thread.Sleep(25);
@@ -103,7 +103,10 @@ namespace Pelsaza.Organizer.Tests.Support
             }
         }
 
-        private static string NewToken()
+        /// <summary>
+        /// A token the API issued for the user (in the debug build, the mock's token).
+        /// </summary>
+        public static string Token(string email = Email, string password = Password)
         {
             if (IsDebug)
             {
@@ -112,7 +115,7 @@ namespace Pelsaza.Organizer.Tests.Support
 
             using var client = new HttpClient();
             var response = client.PostAsync(ApiHost + "/api/v1/Authentication",
-                new StringContent($"{{\"Username\":\"{Email}\",\"Password\":\"{Password}\"}}", System.Text.Encoding.UTF8, "application/json")).Result;
+                new StringContent($"{{\"Username\":\"{email}\",\"Password\":\"{password}\"}}", System.Text.Encoding.UTF8, "application/json")).Result;
             return ((string)JObject.Parse(response.Content.ReadAsStringAsync().Result)["Token"]).Replace("Bearer ", string.Empty);
         }
 
