@@ -52,7 +52,12 @@ namespace StandInApi
     public static class Server
     {
         public const string SignInPath = "/bg/Account/SignIn";
-        private static readonly JsonSerializerOptions Json = new JsonSerializerOptions { PropertyNamingPolicy = null, PropertyNameCaseInsensitive = true };
+        private static readonly JsonSerializerOptions Json = new JsonSerializerOptions
+        {
+            PropertyNamingPolicy = null,
+            PropertyNameCaseInsensitive = true,
+            Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
+        };
 
         /// <summary>
         /// Builds the server for the given URL, with attachments saved under filesFolder.

@@ -40,7 +40,7 @@ photo PATH|none | nocamera | deny PERMISSION | back | wait SECONDS | quit";
                         case "enter": Enter(Left("="), Right("=") ?? string.Empty); break;
                         case "pick": Pick(Left("="), Right("=")); break;
                         case "answer": Answer(Left("="), Right("=")); break;
-                        case "press": Hold(rest, true); break;
+                        case "press": Hold(rest, true); Thread.Sleep(300); output.WriteLine(Describe()); continue;
                         case "release": Hold(rest, false); break;
                         case "back": output.WriteLine(Back() ? "(handled)" : "(app closed)"); break;
                         case "photo": NextPhoto = rest == "none" ? null : Path.GetFullPath(rest); break;

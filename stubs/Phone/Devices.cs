@@ -116,9 +116,14 @@ namespace StandInPhone
         public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission) =>
             Task.FromResult(statuses.TryGetValue(permission, out var status) ? status : PermissionStatus.Unknown);
 
-        public Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions) =>
-            Task.FromResult(permissions.Distinct().ToDictionary(p => p, p => statuses[p] =
+        public int Requests { get; private set; }
+
+        public Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions)
+        {
+            Requests++;
+            return Task.FromResult(permissions.Distinct().ToDictionary(p => p, p => statuses[p] =
                 Phone.DeniedPermissions.Contains(p) ? PermissionStatus.Denied : PermissionStatus.Granted));
+        }
 
         public void Deny(Permission permission) => statuses[permission] = PermissionStatus.Denied;
 

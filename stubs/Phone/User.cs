@@ -11,6 +11,8 @@ namespace StandInPhone
 {
     public static partial class Phone
     {
+        private static int requestsAtPress;
+
         /// <summary>
         /// The visible elements of the page on top, in drawing order.
         /// </summary>
@@ -101,7 +103,8 @@ namespace StandInPhone
         }
 
         /// <summary>
-        /// Presses (down true) or releases the button on top of what shows the text.
+        /// Presses (down true) or releases the button on top of what shows the text. As on Android,
+        /// a permission request while the button is held takes the touch, so no release follows.
         /// </summary>
         public static void Hold(string text, bool down)
         {
@@ -110,9 +113,10 @@ namespace StandInPhone
             var controller = (IButtonController)HitTest(page, shown);
             if (down)
             {
+                requestsAtPress = permissions.Requests;
                 controller.SendPressed();
             }
-            else
+            else if (permissions.Requests == requestsAtPress)
             {
                 controller.SendReleased();
             }
@@ -210,6 +214,9 @@ namespace StandInPhone
                         break;
                     case SkiaSharp.Views.Forms.SKCanvasView canvas:
                         text.Append($"  [canvas] {canvas.CanvasSize.Width}x{canvas.CanvasSize.Height}\n");
+                        break;
+                    case Image image when image.Source != null:
+                        text.Append($"  [image] {image.Source.GetType().Name}\n");
                         break;
                     case WebView web:
                         text.Append($"  [web] {(web.Source as UrlWebViewSource)?.Url}\n");

@@ -125,7 +125,10 @@ namespace Pelsaza.Organizer.ViewModels
 
 			try
 			{
-				await imageService.SaveImageAsync(imageForSave, RealEstateId, false);
+				if (!await imageService.SaveImageAsync(imageForSave, RealEstateId, false))
+				{
+					throw new InvalidOperationException("The upload was refused.");
+				}
 				await userDialogs.AlertAsync("Успешен запис");
 				// Clears the preview, so a new photo is needed before the next save.
 				Image.Source = null;

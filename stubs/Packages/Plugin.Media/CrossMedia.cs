@@ -29,6 +29,7 @@ namespace Plugin.Media.Abstractions
     public sealed class MediaFile : IDisposable
     {
         private readonly Func<Stream> streamGetter;
+        private readonly System.Collections.Generic.List<Stream> streams = new System.Collections.Generic.List<Stream>();
 
         public MediaFile(string path, Func<Stream> streamGetter)
         {
@@ -40,11 +41,17 @@ namespace Plugin.Media.Abstractions
 
         public Stream GetStream()
         {
-            return streamGetter();
+            var stream = streamGetter();
+            streams.Add(stream);
+            return stream;
         }
 
+        /// <summary>
+        /// Closes the streams handed out.
+        /// </summary>
         public void Dispose()
         {
+            streams.ForEach(s => s.Dispose());
         }
     }
 

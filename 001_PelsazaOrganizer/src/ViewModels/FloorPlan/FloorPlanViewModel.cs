@@ -279,7 +279,10 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan
                         await saveOnDrive;
                     }
 
-                    await saveOnCloud;
+                    if (!await saveOnCloud)
+                    {
+                        throw new InvalidOperationException("The upload was refused.");
+                    }
 
                     await UserDialogs.Instance.AlertAsync(new AlertConfig
                     {
