@@ -83,7 +83,7 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan
         /// <summary>
         /// Gets or sets SaveEnabled
         /// </summary>
-        protected bool SaveEnabled
+        public bool SaveEnabled
         {
             get
             {
@@ -353,6 +353,8 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan
             // rather than creating another.
             this.CurrentTool = Tool.Select;
             this.ChangeButtonEnabled();
+            // A Text or Measurement element arrives after its prompt, past the caller's repaint.
+            this.CanvasView.InvalidateSurface();
         }
 
         /// <summary>
