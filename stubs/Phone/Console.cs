@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Plugin.Permissions.Abstractions;
 using TouchTracking;
@@ -12,7 +13,7 @@ namespace StandInPhone
     public static partial class Phone
     {
         private const string Help = @"show | dialogs | tap TEXT [@ ROW] | menu ITEM | enter FIELD = TEXT | pick TITLE = ITEM
-answer BUTTON [= TEXT] | press TEXT | release TEXT | touch pressed|moved|released X Y [ID]
+answer BUTTON [= TEXT] | press TEXT | release TEXT | touch pressed|moved|released X Y [ID] (view units)
 photo PATH|none | nocamera | deny PERMISSION | back | wait SECONDS | quit";
 
         public static void RunConsole(TextReader input, TextWriter output)
@@ -22,7 +23,8 @@ photo PATH|none | nocamera | deny PERMISSION | back | wait SECONDS | quit";
             string line;
             while ((line = input.ReadLine()) != null)
             {
-                var words = line.Trim().Split(' ', 2);
+                // Icons are private-use glyphs: the screen shows them as \uXXXX, and they are typed so.
+                var words = Regex.Replace(line.Trim(), @"\\u([0-9A-Fa-f]{4})", m => ((char)Convert.ToInt32(m.Groups[1].Value, 16)).ToString()).Split(' ', 2);
                 var rest = words.Length > 1 ? words[1].Trim() : string.Empty;
                 string Left(string separator) => rest.Split(separator)[0].Trim();
                 string Right(string separator) => rest.Contains(separator) ? rest.Split(separator, 2)[1].Trim() : null;

@@ -225,7 +225,8 @@ namespace StandInPhone
                         var shown = TextOf(element);
                         if (!string.IsNullOrEmpty(shown))
                         {
-                            text.Append($"  [{element.GetType().Name.ToLowerInvariant()}] {shown}{(element is Button b && !b.IsEnabled ? " (disabled)" : string.Empty)}\n");
+                            var glyphs = string.Concat(shown.Select(c => c >= '\uE000' && c <= '\uF8FF' ? $"\\u{(int)c:X4}" : c.ToString()));
+                            text.Append($"  [{element.GetType().Name.ToLowerInvariant()}] {glyphs}{(element is Button b && !b.IsEnabled ? " (disabled)" : string.Empty)}\n");
                         }
 
                         break;

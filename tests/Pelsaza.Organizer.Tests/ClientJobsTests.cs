@@ -117,9 +117,11 @@ namespace Pelsaza.Organizer.Tests
             Phone.Tap("Оферти", row: "Петър Иванов");
             Assert.Equal("client-2", UntilOffersLoaded().Client.Id);
             App.Navigation.PopAsync().Wait();
+            TestPhone.Until(() => !viewModel.IsBusy && viewModel.Items.Any(), "the clients again");
             Phone.Tap("Иван Петров");
             Assert.Equal("client-1", UntilOffersLoaded().Client.Id);
             App.Navigation.PopAsync().Wait();
+            TestPhone.Until(() => !viewModel.IsBusy && viewModel.Items.Any(), "the clients again");
 
             Phone.Tap("Нов клиент");
             var client = ((NewClientViewModel)TestPhone.UntilVisible<NewClientPage>().BindingContext).Client;

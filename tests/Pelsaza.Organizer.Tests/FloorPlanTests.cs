@@ -31,10 +31,11 @@ namespace Pelsaza.Organizer.Tests
         {
             TestPhone.Launch();
             Phone.Tap("Клиенти");
-            TestPhone.UntilVisible<ClientsPage>();
-            TestPhone.Until(() => ((ClientsViewModel)Phone.VisiblePage.BindingContext).Items.Any());
+            var clients = (ClientsViewModel)TestPhone.UntilVisible<ClientsPage>().BindingContext;
+            TestPhone.Until(() => !clients.IsBusy && clients.Items.Any());
             Phone.Tap("Иван Петров");
-            TestPhone.Until(() => Phone.VisiblePage is RealEstatesPage page && ((RealEstatesViewModel)page.BindingContext).Items.Any());
+            var offers = (RealEstatesViewModel)TestPhone.UntilVisible<RealEstatesPage>().BindingContext;
+            TestPhone.Until(() => !offers.IsBusy && offers.Items.Any());
             Phone.Tap("Опции", row: "Продава");
             TestPhone.Answer("Създай", "Скица");
             return TestPhone.UntilVisible<Views.FloorPlan>().ViewModel;

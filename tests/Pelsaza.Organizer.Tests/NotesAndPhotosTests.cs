@@ -26,8 +26,8 @@ namespace Pelsaza.Organizer.Tests
             {
                 TestPhone.Launch();
                 Phone.Tap("Клиенти");
-                TestPhone.UntilVisible<ClientsPage>();
-                TestPhone.Until(() => Phone.Elements().OfType<Xamarin.Forms.ListView>().Any(l => Phone.Rows(l).Count > 0));
+                var clients = (ClientsViewModel)TestPhone.UntilVisible<ClientsPage>().BindingContext;
+                TestPhone.Until(() => !clients.IsBusy && clients.Items.Any());
                 Phone.Tap(client);
             }
 
@@ -76,7 +76,8 @@ namespace Pelsaza.Organizer.Tests
             TestPhone.Launch();
             Phone.Tap("Повиквания");
             TestPhone.UntilVisible<CallLogPage>();
-            TestPhone.Until(() => ((CallLogViewModel)Phone.VisiblePage.BindingContext).Items.Any());
+            var log = (CallLogViewModel)Phone.VisiblePage.BindingContext;
+            TestPhone.Until(() => !log.IsBusy && log.Items.Any());
             Phone.Tap("Оферти", row: "Иван Петров");
 
             var page = OpenOption<NotePage>("Бележка");

@@ -42,7 +42,11 @@ namespace Pelsaza.Organizer.Tests.Support
         /// </summary>
         public static Page Launch(bool signedIn = true, string token = null)
         {
+            // The phone has no UI context: the app's async work must not run on, or be waited
+            // for by, the test runner's context.
+            SynchronizationContext.SetSynchronizationContext(null);
             Start();
+            Settle();
             SecureStorage.Remove("oauth_token");
             SecureStorage.SetAsync("accepted_terms", "true").Wait();
             if (signedIn)
@@ -68,6 +72,26 @@ namespace Pelsaza.Organizer.Tests.Support
                 }
 
                 Thread.Sleep(25);
+            }
+        }
+
+        /// <summary>
+        /// Lets the previous app finish what it was doing: the screen unchanged for a moment.
+        /// </summary>
+        private static void Settle()
+        {
+            if (Phone.VisiblePage == null)
+            {
+                return;
+            }
+
+            var screen = Phone.Describe();
+            for (int stable = 0, waited = 0; stable < 6 && waited < 3000; waited += 50)
+            {
+                Thread.Sleep(50);
+                var now = Phone.Describe();
+                stable = now == screen ? stable + 1 : 0;
+                screen = now;
             }
         }
 
