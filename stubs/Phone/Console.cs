@@ -71,16 +71,16 @@ photo PATH|none | nocamera | deny PERMISSION | back | wait SECONDS | quit";
         }
 
         /// <summary>
-        /// The screen once it has stopped changing for a second and a half, or after eight seconds.
+        /// The screen once it has stopped changing for quietMilliseconds, or after maxMilliseconds.
         /// </summary>
-        private static string Settled()
+        public static string Settled(int quietMilliseconds = 1500, int maxMilliseconds = 8000)
         {
             var screen = Describe();
-            for (int stable = 0, waited = 0; stable < 15 && waited < 8000; waited += 100)
+            for (int quiet = 0, waited = 0; quiet < quietMilliseconds && waited < maxMilliseconds; waited += 50)
             {
-                Thread.Sleep(100);
+                Thread.Sleep(50);
                 var now = Describe();
-                stable = now == screen ? stable + 1 : 0;
+                quiet = now == screen ? quiet + 50 : 0;
                 screen = now;
             }
 

@@ -46,7 +46,12 @@ namespace Pelsaza.Organizer.Tests.Support
             // for by, the test runner's context.
             SynchronizationContext.SetSynchronizationContext(null);
             Start();
-            Settle();
+            if (Phone.VisiblePage != null)
+            {
+                // Lets the previous app finish what it was doing before a new one starts.
+                Phone.Settled(300, 3000);
+            }
+
             SecureStorage.Remove("oauth_token");
             SecureStorage.SetAsync("accepted_terms", "true").Wait();
             if (signedIn)
@@ -72,26 +77,6 @@ namespace Pelsaza.Organizer.Tests.Support
                 }
 
                 Thread.Sleep(25);
-            }
-        }
-
-        /// <summary>
-        /// Lets the previous app finish what it was doing: the screen unchanged for a moment.
-        /// </summary>
-        private static void Settle()
-        {
-            if (Phone.VisiblePage == null)
-            {
-                return;
-            }
-
-            var screen = Phone.Describe();
-            for (int stable = 0, waited = 0; stable < 6 && waited < 3000; waited += 50)
-            {
-                Thread.Sleep(50);
-                var now = Phone.Describe();
-                stable = now == screen ? stable + 1 : 0;
-                screen = now;
             }
         }
 
