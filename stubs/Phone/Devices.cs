@@ -102,7 +102,7 @@ namespace StandInPhone
         {
             var path = Phone.NextPhoto;
             Phone.NextPhoto = null;
-            return path == null ? null : new MediaFile(path, () => File.OpenRead(path));
+            return path == null ? null : new MediaFile(() => File.OpenRead(path));
         }
     }
 

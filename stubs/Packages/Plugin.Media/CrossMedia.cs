@@ -31,13 +31,10 @@ namespace Plugin.Media.Abstractions
         private readonly Func<Stream> streamGetter;
         private readonly System.Collections.Generic.List<Stream> streams = new System.Collections.Generic.List<Stream>();
 
-        public MediaFile(string path, Func<Stream> streamGetter)
+        public MediaFile(Func<Stream> streamGetter)
         {
-            Path = path;
             this.streamGetter = streamGetter;
         }
-
-        public string Path { get; }
 
         public Stream GetStream()
         {

@@ -35,8 +35,6 @@ namespace Pelsaza.Organizer.Tests.Support
 
         public static StringWriter ApiLog { get; } = new StringWriter();
 
-        public static string AttachmentsFolder { get; private set; }
-
         /// <summary>
         /// A fresh app on the phone, signed in with a token the API knows, or signed out.
         /// </summary>
@@ -151,8 +149,7 @@ namespace Pelsaza.Organizer.Tests.Support
                 var port = ((IPEndPoint)listener.LocalEndpoint).Port;
                 listener.Stop();
                 ApiHost = $"http://127.0.0.1:{port}";
-                AttachmentsFolder = Path.Combine(folder, "api-files");
-                StandInApi.Server.Build(ApiHost, AttachmentsFolder, TextWriter.Synchronized(ApiLog)).StartAsync().Wait();
+                StandInApi.Server.Build(ApiHost, Path.Combine(folder, "api-files"), TextWriter.Synchronized(ApiLog)).StartAsync().Wait();
                 Environment.SetEnvironmentVariable(OrganizerHost.Variable, ApiHost);
             }
         }
