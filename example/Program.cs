@@ -20,5 +20,5 @@ if (mode != null)
     App.ActiveApi = mode == "staging" ? Constants.StagingApi : Constants.ProdApi;
 }
 
-Phone.LoadApplication(new App(Phone.AppDataFolder));
+Phone.LoadApplication(() => new App(Phone.AppDataFolder));
 Phone.RunConsole(Console.In, Console.Out);

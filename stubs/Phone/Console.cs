@@ -14,7 +14,7 @@ namespace StandInPhone
     {
         private const string Help = @"show | dialogs | tap TEXT [@ ROW] | menu ITEM | enter FIELD = TEXT | pick TITLE = ITEM
 answer BUTTON [= TEXT] | press TEXT | release TEXT | touch pressed|moved|released X Y [ID] (view units)
-photo PATH|none | nocamera | deny PERMISSION | back | wait SECONDS | quit";
+pull (refreshes the list) | photo PATH|none | nocamera | deny PERMISSION | back | wait SECONDS | quit";
 
         public static void RunConsole(TextReader input, TextWriter output)
         {
@@ -45,6 +45,7 @@ photo PATH|none | nocamera | deny PERMISSION | back | wait SECONDS | quit";
                         case "press": Hold(rest, true); Thread.Sleep(300); output.WriteLine(Describe()); continue;
                         case "release": Hold(rest, false); break;
                         case "back": output.WriteLine(Back() ? "(handled)" : "(app closed)"); break;
+                        case "pull": Pull(); break;
                         case "photo": NextPhoto = rest == "none" ? null : Path.GetFullPath(rest); break;
                         case "nocamera": HasCamera = false; break;
                         case "deny": Deny(Enum.Parse<Permission>(rest, true)); break;

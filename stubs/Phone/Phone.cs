@@ -1,5 +1,6 @@
 // The stand-in phone. It takes the place of the Android head and Xamarin.Forms' renderers: it
-// registers the platform services and the devices, keeps the elements on screen platform-enabled,
+// registers the platform services and the devices, runs the app on its main thread (the app is
+// loaded, the user acts and the screen is read there), keeps the elements on screen platform-enabled,
 // lays the visible page out at the screen's size, sends Appearing and Disappearing as the visible
 // page changes, and shows alerts, action sheets and Acr's dialogs until the user answers them.
 using System;
@@ -65,7 +66,8 @@ namespace StandInPhone
         private static Application application;
         private static bool updating;
         private static bool updateAgain;
-        private static int updatingThread;
+
+        internal static MainThread Main { get; private set; }
 
         public static string AppDataFolder { get; private set; }
 
@@ -95,14 +97,11 @@ namespace StandInPhone
         /// <summary>
         /// The page on top of the screen.
         /// </summary>
-        public static Page VisiblePage
-        {
-            get { lock (Gate) return VisibleChain.LastOrDefault(); }
-        }
+        public static Page VisiblePage => Main.Run(() => VisibleChain.LastOrDefault());
 
         /// <summary>
-        /// Starts the phone on its app data folder and registers its devices, as the Android head
-        /// does before the app is created.
+        /// Starts the phone on its app data folder, its main thread
+        /// and its devices, as the Android head does before the app is created.
         /// </summary>
         public static void Start(string appDataFolder)
         {
@@ -112,6 +111,7 @@ namespace StandInPhone
                 return;
             }
 
+            Main = new MainThread();
             Device.PlatformServices = new PlatformServices();
             Device.Info = new PhoneDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);
@@ -136,23 +136,20 @@ namespace StandInPhone
         }
 
         /// <summary>
-        /// Shows the app, as the Android head's LoadApplication does.
+        /// Creates the app on the main thread and shows it, as the Android head's OnCreate and
+        /// LoadApplication do.
         /// </summary>
-        public static void LoadApplication(Application app)
+        public static void LoadApplication(Func<Application> create) => Main.Run(() =>
         {
-            lock (Gate)
+            if (application != null)
             {
-                if (application != null)
-                {
-                    application.PropertyChanged -= OnWatchedPropertyChanged;
-                    application.DescendantAdded -= OnDescendantAdded;
-                }
-
-                application = app;
-                VisibleChain.Clear();
-                Watched.Clear();
+                application.PropertyChanged -= OnWatchedPropertyChanged;
+                application.DescendantAdded -= OnDescendantAdded;
             }
 
+            var app = application = create();
+            VisibleChain.Clear();
+            Watched.Clear();
             app.PropertyChanged += OnWatchedPropertyChanged;
             app.DescendantAdded += OnDescendantAdded;
             foreach (var element in app.Descendants().ToList())
@@ -161,25 +158,25 @@ namespace StandInPhone
             }
 
             UpdateScreen();
-        }
+        });
 
         /// <summary>
         /// The user takes a permission away, or refuses it when the app asks.
         /// </summary>
-        public static void Deny(Permission permission)
+        public static void Deny(Permission permission) => Main.Run(() =>
         {
             DeniedPermissions.Add(permission);
             permissions.Deny(permission);
-        }
+        });
 
         /// <summary>
         /// The user allows a permission again in the phone's settings.
         /// </summary>
-        public static void Allow(Permission permission)
+        public static void Allow(Permission permission) => Main.Run(() =>
         {
             DeniedPermissions.Remove(permission);
             permissions.Allow(permission);
-        }
+        });
 
         internal static Dialog Show(string kind, string title, string message, params string[] buttons)
         {
@@ -199,16 +196,8 @@ namespace StandInPhone
                 visual.IsPlatformEnabled = true;
             }
 
-            if (e.Element is NavigationPage || e.Element is FlyoutPage)
+            if ((e.Element is NavigationPage || e.Element is FlyoutPage) && Watched.Add(e.Element))
             {
-                lock (Gate)
-                {
-                    if (!Watched.Add(e.Element))
-                    {
-                        return;
-                    }
-                }
-
                 e.Element.PropertyChanged += OnWatchedPropertyChanged;
             }
         }
@@ -218,49 +207,35 @@ namespace StandInPhone
             if (e.PropertyName == nameof(Application.MainPage) || e.PropertyName == nameof(NavigationPage.CurrentPage)
                 || e.PropertyName == nameof(FlyoutPage.Detail) || e.PropertyName == nameof(FlyoutPage.IsPresented))
             {
-                UpdateScreen();
+                Main.Run(UpdateScreen);
             }
         }
 
         /// <summary>
         /// Works out the pages on screen; those that left get Disappearing, the new ones are laid
-        /// out and get Appearing.
+        /// out and get Appearing. It runs on the main thread, where the app changes its pages.
         /// </summary>
         private static void UpdateScreen()
         {
-            lock (Gate)
+            // An update nested in another (a page pushing another as it appears) makes that one
+            // run again.
+            if (updating)
             {
-                // An update on another thread is waited for; one nested in this thread's own
-                // update (a page pushing another as it appears) makes that update run again.
-                while (updating && updatingThread != Environment.CurrentManagedThreadId)
-                {
-                    System.Threading.Monitor.Wait(Gate);
-                }
-
-                if (updating)
-                {
-                    updateAgain = true;
-                    return;
-                }
-
-                updating = true;
-                updatingThread = Environment.CurrentManagedThreadId;
+                updateAgain = true;
+                return;
             }
 
+            updating = true;
             try
             {
                 do
                 {
-                    List<Page> gone, come;
-                    lock (Gate)
-                    {
-                        updateAgain = false;
-                        var chain = ScreenChain(application?.MainPage).ToList();
-                        gone = VisibleChain.Where(p => !chain.Contains(p)).Reverse().ToList();
-                        come = chain.Where(p => !VisibleChain.Contains(p)).ToList();
-                        VisibleChain.Clear();
-                        VisibleChain.AddRange(chain);
-                    }
+                    updateAgain = false;
+                    var chain = ScreenChain(application?.MainPage).ToList();
+                    var gone = VisibleChain.Where(p => !chain.Contains(p)).Reverse().ToList();
+                    var come = chain.Where(p => !VisibleChain.Contains(p)).ToList();
+                    VisibleChain.Clear();
+                    VisibleChain.AddRange(chain);
 
                     foreach (var page in gone)
                     {
@@ -289,11 +264,7 @@ namespace StandInPhone
             }
             finally
             {
-                lock (Gate)
-                {
-                    updating = false;
-                    System.Threading.Monitor.PulseAll(Gate);
-                }
+                updating = false;
             }
         }
 

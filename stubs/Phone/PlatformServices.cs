@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Forms' Android platform services: the device's screen, fonts and timers,
-// with main-thread calls run where they are made and opened addresses recorded.
+// with main-thread calls and timer ticks posted to the phone's main thread and opened addresses recorded.
 using System;
 using System.IO;
 using System.Linq;
@@ -16,13 +16,13 @@ namespace StandInPhone
 {
     internal sealed class PlatformServices : IPlatformServices
     {
-        public bool IsInvokeRequired => false;
+        public bool IsInvokeRequired => !Phone.Main.IsCurrent;
 
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
 
         public string RuntimePlatform => Device.Android;
 
-        public void BeginInvokeOnMainThread(Action action) => action();
+        public void BeginInvokeOnMainThread(Action action) => Phone.Main.Post(_ => action(), null);
 
         public Ticker CreateTicker() => new TimerTicker();
 
@@ -63,13 +63,17 @@ namespace StandInPhone
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
             Timer timer = null;
-            timer = new Timer(_ =>
+            timer = new Timer(_ => Phone.Main.Post(__ =>
             {
-                if (!callback())
+                if (callback())
+                {
+                    timer.Change(interval, Timeout.InfiniteTimeSpan);
+                }
+                else
                 {
                     timer.Dispose();
                 }
-            }, null, interval, interval);
+            }, null), null, interval, Timeout.InfiniteTimeSpan);
         }
 
         /// <summary>
@@ -104,7 +108,7 @@ namespace StandInPhone
         {
             private Timer timer;
 
-            protected override void EnableTimer() => timer = new Timer(_ => SendSignals(), null, 16, 16);
+            protected override void EnableTimer() => timer = new Timer(_ => Phone.Main.Post(__ => SendSignals(), null), null, 16, 16);
 
             protected override void DisableTimer()
             {

@@ -1,5 +1,6 @@
 // The user's part on the stand-in phone: reading the screen, tapping, typing, picking, answering
-// dialogs, touching a canvas through its TouchEffect and pressing the back button.
+// dialogs, touching a canvas through its TouchEffect and pressing the back button, each on the
+// phone's main thread.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,12 +17,12 @@ namespace StandInPhone
         /// <summary>
         /// The visible elements of the page on top, in drawing order.
         /// </summary>
-        public static IEnumerable<Element> Elements(Page page = null) => Visible(page ?? VisiblePage);
+        public static IReadOnlyList<Element> Elements(Page page = null) => Main.Run(() => Visible(page ?? VisiblePage).ToList());
 
         /// <summary>
         /// The rows of a list on the visible page, each as its cell.
         /// </summary>
-        public static IReadOnlyList<Cell> Rows(ListView list)
+        private static IReadOnlyList<Cell> Rows(ListView list)
         {
             var cells = new List<Cell>();
             var items = list.TemplatedItems;
@@ -44,7 +45,7 @@ namespace StandInPhone
         /// Taps what shows the text: a toolbar item, a button, a list row, or whatever lies on top
         /// of the label or icon that shows it. Within a list, row names the row whose texts hold it.
         /// </summary>
-        public static void Tap(string text, string row = null)
+        public static void Tap(string text, string row = null) => Main.Run(() =>
         {
             var page = VisiblePage;
             if (row == null)
@@ -86,12 +87,12 @@ namespace StandInPhone
             }
 
             throw new InvalidOperationException($"\"{text}\" is not on the screen.");
-        }
+        });
 
         /// <summary>
         /// Opens the side menu and taps its item.
         /// </summary>
-        public static void TapMenu(string text)
+        public static void TapMenu(string text) => Main.Run(() =>
         {
             var flyout = ScreenChain(application.MainPage).OfType<FlyoutPage>().FirstOrDefault()
                 ?? throw new InvalidOperationException("The side menu is not on the screen.");
@@ -100,13 +101,13 @@ namespace StandInPhone
             var cells = Rows(list);
             var index = cells.ToList().FindIndex(c => Texts(c).Contains(text));
             list.NotifyRowTapped(index, cells[index]);
-        }
+        });
 
         /// <summary>
         /// Presses (down true) or releases the button on top of what shows the text. As on Android,
         /// a permission request while the button is held takes the touch, so no release follows.
         /// </summary>
-        public static void Hold(string text, bool down)
+        public static void Hold(string text, bool down) => Main.Run(() =>
         {
             var page = VisiblePage;
             var shown = Elements(page).First(e => TextOf(e) == text);
@@ -120,24 +121,24 @@ namespace StandInPhone
             {
                 controller.SendReleased();
             }
-        }
+        });
 
         /// <summary>
         /// Types into the entry or editor whose placeholder, or whose label just before it, is field.
         /// </summary>
-        public static void Enter(string field, string text)
+        public static void Enter(string field, string text) => Main.Run(() =>
         {
             var elements = Elements().ToList();
             var input = elements.OfType<InputView>().FirstOrDefault(i => Placeholder(i) == field)
                 ?? elements.SkipWhile(e => TextOf(e) != field).OfType<InputView>().FirstOrDefault()
                 ?? throw new InvalidOperationException($"No field \"{field}\" on the screen.");
             input.Text = text;
-        }
+        });
 
         /// <summary>
         /// Picks the item shown as item in the picker titled title.
         /// </summary>
-        public static void Pick(string title, string item)
+        public static void Pick(string title, string item) => Main.Run(() =>
         {
             var picker = Elements().OfType<Picker>().First(p => p.Title == title);
             var index = picker.Items.IndexOf(item);
@@ -147,12 +148,12 @@ namespace StandInPhone
             }
 
             picker.SelectedIndex = index;
-        }
+        });
 
         /// <summary>
         /// Answers the open dialog with one of its buttons, and a prompt with its text.
         /// </summary>
-        public static void Answer(string button, string text = null)
+        public static void Answer(string button, string text = null) => Main.Run(() =>
         {
             var dialog = OpenDialog ?? throw new InvalidOperationException("No dialog is open.");
             if (!dialog.Buttons.Contains(button))
@@ -161,27 +162,32 @@ namespace StandInPhone
             }
 
             dialog.Close(button, text);
-        }
+        });
 
         /// <summary>
         /// A finger on the element with a TouchEffect on the visible page, at x, y in view units.
         /// </summary>
-        public static void Touch(TouchActionType type, double x, double y, long id = 1)
+        public static void Touch(TouchActionType type, double x, double y, long id = 1) => Main.Run(() =>
         {
             var element = Elements().OfType<VisualElement>().First(e => e.Effects.OfType<TouchEffect>().Any());
             element.Effects.OfType<TouchEffect>().First()
                 .OnTouchAction(element, new TouchActionEventArgs(id, type, new Point(x, y), type != TouchActionType.Released));
-        }
+        });
 
         /// <summary>
         /// The hardware back button; true when the app handled it.
         /// </summary>
-        public static bool Back() => application.MainPage.SendBackButtonPressed();
+        public static bool Back() => Main.Run(() => application.MainPage.SendBackButtonPressed());
+
+        /// <summary>
+        /// Pulls the list on the visible page down, to refresh it.
+        /// </summary>
+        public static void Pull() => Main.Run(() => ((IListViewController)Elements().OfType<ListView>().First(l => l.IsPullToRefreshEnabled)).SendRefreshing());
 
         /// <summary>
         /// The visible page as text, with the open dialog.
         /// </summary>
-        public static string Describe()
+        public static string Describe() => Main.Run(() =>
         {
             var page = VisiblePage;
             var text = new StringBuilder($"== {page?.GetType().Name}: {page?.Title}\n");
@@ -225,8 +231,7 @@ namespace StandInPhone
                         var shown = TextOf(element);
                         if (!string.IsNullOrEmpty(shown))
                         {
-                            var glyphs = string.Concat(shown.Select(c => c >= '\uE000' && c <= '\uF8FF' ? $"\\u{(int)c:X4}" : c.ToString()));
-                            text.Append($"  [{element.GetType().Name.ToLowerInvariant()}] {glyphs}{(element is Button b && !b.IsEnabled ? " (disabled)" : string.Empty)}\n");
+                            text.Append($"  [{element.GetType().Name.ToLowerInvariant()}] {Glyphs(shown)}{(element is Button b && !b.IsEnabled ? " (disabled)" : string.Empty)}\n");
                         }
 
                         break;
@@ -240,7 +245,13 @@ namespace StandInPhone
             }
 
             return text.ToString();
-        }
+        });
+
+        /// <summary>
+        /// Icons are private-use glyphs: the screen shows them as \uXXXX.
+        /// </summary>
+        private static string Glyphs(string shown) =>
+            string.Concat(shown.Select(c => c >= '\uE000' && c <= '\uF8FF' ? $"\\u{(int)c:X4}" : c.ToString()));
 
         private static IEnumerable<Element> Visible(Element element)
         {

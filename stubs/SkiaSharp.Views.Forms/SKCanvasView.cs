@@ -1,6 +1,6 @@
 // Stand-in for SkiaSharp.Views.Forms' SKCanvasView (not served here). Like the platform view, it
 // paints through PaintSurface on a raster surface of its CanvasSize (its size in pixels) when it is
-// sized and when it is invalidated.
+// sized and when it is invalidated, on the main thread.
 using System;
 using SkiaSharp;
 using Xamarin.Forms;
@@ -30,6 +30,12 @@ namespace SkiaSharp.Views.Forms
 
         public void InvalidateSurface()
         {
+            if (Device.IsInvokeRequired)
+            {
+                Device.BeginInvokeOnMainThread(InvalidateSurface);
+                return;
+            }
+
             var info = new SKImageInfo((int)CanvasSize.Width, (int)CanvasSize.Height);
             if (info.Width <= 0 || info.Height <= 0)
             {

@@ -63,7 +63,7 @@ namespace Pelsaza.Organizer.Tests
             var client = ((NewClientViewModel)TestPhone.UntilVisible<NewClientPage>().BindingContext).Client;
             Assert.Equal(("Мария", "0899 111 222"), (client.Name, client.Phone));
             Assert.Equal("0899 111 222", App.SelectedCall.Phone);
-            App.Navigation.PopAsync().Wait();
+            Assert.True(Phone.Back());
 
             TestPhone.UntilVisible<CallLogPage>();
             Phone.Tap("Иван Петров");
@@ -79,15 +79,15 @@ namespace Pelsaza.Organizer.Tests
 
             TestPhone.WriteCallLog(KnownCall);
             Phone.Deny(Permission.Phone);
-            viewModel.ExecuteLoadItemsCommand().Wait();
+            Phone.Pull();
+            TestPhone.Until(() => !viewModel.IsBusy);
             Assert.Empty(viewModel.Items);
             Phone.Allow(Permission.Phone);
 
             System.IO.File.WriteAllText(System.IO.Path.Combine(Phone.AppDataFolder, "calllog.json"), "not a call log");
-            var load = viewModel.ExecuteLoadItemsCommand();
+            Phone.Pull();
             TestPhone.Answer("Настъпи грешка. Моля опитайте отново!", "OK");
-            load.Wait();
-            Assert.IsType<CentralPage>(Phone.VisiblePage);
+            TestPhone.UntilVisible<CentralPage>();
         }
 
         [DebugFact]
@@ -106,21 +106,21 @@ namespace Pelsaza.Organizer.Tests
             var viewModel = OpenClients();
             Assert.Equal(new[] { "Иван Петров", "Петър Иванов" }, viewModel.FilteredItems.Select(c => c.Name).Take(2));
 
-            viewModel.Filter = "иван";
+            Phone.Enter("Филтър", "иван");
             Assert.Equal(2, viewModel.FilteredItems.Count());
-            viewModel.Filter = "PIVANOV@";
+            Phone.Enter("Филтър", "PIVANOV@");
             Assert.Equal("Петър Иванов", viewModel.FilteredItems.Single().Name);
-            viewModel.Filter = "иван 002";
+            Phone.Enter("Филтър", "иван 002");
             Assert.Empty(viewModel.FilteredItems);
-            viewModel.Filter = "";
+            Phone.Enter("Филтър", "");
 
             Phone.Tap("Оферти", row: "Петър Иванов");
             Assert.Equal("client-2", UntilOffersLoaded().Client.Id);
-            App.Navigation.PopAsync().Wait();
+            Assert.True(Phone.Back());
             TestPhone.Until(() => !viewModel.IsBusy && viewModel.Items.Any(), "the clients again");
             Phone.Tap("Иван Петров");
             Assert.Equal("client-1", UntilOffersLoaded().Client.Id);
-            App.Navigation.PopAsync().Wait();
+            Assert.True(Phone.Back());
             TestPhone.Until(() => !viewModel.IsBusy && viewModel.Items.Any(), "the clients again");
 
             Phone.Tap("Нов клиент");
@@ -217,7 +217,12 @@ namespace Pelsaza.Organizer.Tests
                 Phone.Tap("Опции", row: "Продава");
                 TestPhone.Answer("Създай", option);
                 TestPhone.Until(() => Phone.VisiblePage.GetType() == page, page.Name);
-                App.Navigation.PopAsync().Wait();
+                Assert.True(Phone.Back());
+                if (page == typeof(Views.FloorPlan))
+                {
+                    TestPhone.Answer("Изход", "Да");
+                }
+
                 UntilOffersLoaded();
             }
 

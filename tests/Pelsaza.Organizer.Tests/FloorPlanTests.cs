@@ -81,7 +81,7 @@ namespace Pelsaza.Organizer.Tests
             var gridColor = SKColors.Empty;
             sketch.CanvasView.PaintSurface += (s, e) => gridColor = e.Surface.Snapshot().PeekPixels().GetPixelColor(60, 7);
             sketch.CanvasView.InvalidateSurface();
-            Assert.Equal(32, gridColor.Alpha);
+            TestPhone.Until(() => gridColor.Alpha == 32, "the grid");
 
             foreach (var (tool, icon, name) in Tools.Reverse())
             {

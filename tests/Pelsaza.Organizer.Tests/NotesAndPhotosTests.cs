@@ -133,9 +133,9 @@ namespace Pelsaza.Organizer.Tests
             Phone.NextPhoto = PhotoFile();
             Phone.Tap(GalleryIcon);
             TestPhone.Until(() => viewModel.Image.Source != null, "the picked photo");
-            viewModel.Image.Source = null;
+            var picked = viewModel.Image.Source;
             Phone.Tap(CameraIcon);
-            Assert.Null(viewModel.Image.Source);
+            Assert.Same(picked, viewModel.Image.Source);
 
             Phone.NextPhoto = PhotoFile();
             Phone.Tap(CameraIcon);

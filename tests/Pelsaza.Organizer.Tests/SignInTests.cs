@@ -69,7 +69,7 @@ namespace Pelsaza.Organizer.Tests
         {
             TestPhone.Launch(signedIn: false);
             SecureStorage.Remove("accepted_terms");
-            Phone.LoadApplication(new App(Phone.AppDataFolder));
+            Phone.LoadApplication(() => new App(Phone.AppDataFolder));
 
             Phone.Tap("Отказвам");
             Assert.Null(Stored("accepted_terms"));

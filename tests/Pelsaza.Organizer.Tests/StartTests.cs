@@ -58,7 +58,7 @@ namespace Pelsaza.Organizer.Tests
                 SKColor corner = SKColors.Empty;
                 canvas.PaintSurface += (s, e) => corner = e.Surface.Snapshot().PeekPixels().GetPixelColor(e.Info.Width - 1, 0);
                 canvas.InvalidateSurface();
-                Assert.NotEqual(0, corner.Alpha);
+                TestPhone.Until(() => corner.Alpha != 0, "the tile's paint");
             }
 
             Phone.Deny(Permission.Phone);
@@ -68,11 +68,11 @@ namespace Pelsaza.Organizer.Tests
             Phone.Allow(Permission.Phone);
             Phone.Tap("Повиквания");
             TestPhone.UntilVisible<CallLogPage>();
-            App.Navigation.PopAsync().Wait();
+            Assert.True(Phone.Back());
 
             Phone.Tap("Клиенти");
             TestPhone.UntilVisible<ClientsPage>();
-            App.Navigation.PopAsync().Wait();
+            Assert.True(Phone.Back());
 
             Phone.Tap("Към ERP");
             var web = (WebView)TestPhone.UntilVisible<ErpPage>().Content;

@@ -40,9 +40,6 @@ namespace Pelsaza.Organizer.Tests.Support
         /// </summary>
         public static Page Launch(bool signedIn = true, string token = null)
         {
-            // The phone has no UI context: the app's async work must not run on, or be waited
-            // for by, the test runner's context.
-            SynchronizationContext.SetSynchronizationContext(null);
             Start();
             if (Phone.VisiblePage != null)
             {
@@ -58,7 +55,7 @@ namespace Pelsaza.Organizer.Tests.Support
             }
 
             App.SelectedCall = null;
-            Phone.LoadApplication(new App(Phone.AppDataFolder));
+            Phone.LoadApplication(() => new App(Phone.AppDataFolder));
             return Phone.VisiblePage;
         }
 
