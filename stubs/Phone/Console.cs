@@ -46,6 +46,7 @@ pull (refreshes the list) | photo PATH|none | nocamera | deny PERMISSION | back 
                         case "release": Hold(rest, false); break;
                         case "back": output.WriteLine(Back() ? "(handled)" : "(app closed)"); break;
                         case "pull": Pull(); break;
+                        case "photo" when rest != "none" && !File.Exists(rest): output.WriteLine("! no such file"); continue;
                         case "photo": NextPhoto = rest == "none" ? null : Path.GetFullPath(rest); break;
                         case "nocamera": HasCamera = false; break;
                         case "deny": Deny(Enum.Parse<Permission>(rest, true)); break;

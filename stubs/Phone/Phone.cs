@@ -100,12 +100,13 @@ namespace StandInPhone
         public static Page VisiblePage => Main.Run(() => VisibleChain.LastOrDefault());
 
         /// <summary>
-        /// Starts the phone on its app data folder, its main thread
+        /// Starts the phone on its app data folder, where its secure storage is kept, its main thread
         /// and its devices, as the Android head does before the app is created.
         /// </summary>
         public static void Start(string appDataFolder)
         {
             AppDataFolder = System.IO.Directory.CreateDirectory(appDataFolder).FullName;
+            Xamarin.Essentials.SecureStorage.KeepIn(AppDataFolder);
             if (permissions != null)
             {
                 return;

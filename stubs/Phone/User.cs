@@ -208,12 +208,12 @@ namespace StandInPhone
                     case ListView list:
                         foreach (var cell in Rows(list))
                         {
-                            text.Append($"  [row] {string.Join(" | ", Texts(cell))}\n");
+                            text.Append($"  [row] {Glyphs(string.Join(" | ", Texts(cell)))}\n");
                         }
 
                         break;
                     case Picker picker:
-                        text.Append($"  [picker] {picker.Title}: {picker.SelectedItem ?? "-"} of {string.Join(", ", picker.Items)}\n");
+                        text.Append($"  [picker] {picker.Title}: {(picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : "-")} of {string.Join(", ", picker.Items)}\n");
                         break;
                     case InputView input:
                         text.Append($"  [{input.GetType().Name.ToLowerInvariant()}] {Placeholder(input)}: {input.Text}\n");

@@ -25,6 +25,11 @@ namespace Pelsaza.Organizer.Tests
             Assert.IsType<CentralPage>(page);
             Assert.IsType<CentralPage>(((NavigationPage)App.ApplicationMainPage.Detail).CurrentPage);
             Assert.DoesNotContain(App.Navigation.NavigationStack, p => p is LoginPage);
+
+            // The phone starts again on the same folder, and reads the saved sign-in back.
+            Phone.Start(Phone.AppDataFolder);
+            Phone.LoadApplication(() => new App(Phone.AppDataFolder));
+            Assert.IsType<CentralPage>(Phone.VisiblePage);
         }
 
         [Fact]
