@@ -52,9 +52,13 @@ namespace Xamarin.Essentials
         {
             lock (Gate)
             {
-                var removed = values.Remove(key);
+                if (!values.Remove(key))
+                {
+                    return false;
+                }
+
                 Save();
-                return removed;
+                return true;
             }
         }
 
