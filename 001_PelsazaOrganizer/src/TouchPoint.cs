@@ -79,10 +79,10 @@ namespace Pelsaza.Organizer
                         SKPoint location1 = ShouldSnap(Center, pathDataList, selectedElement, matrix, ParentElement);
                         if (location1 != default(SKPoint))
                         {
-                            // Moving previousPoint to the snap point means the next delta is
-                            // measured from there, so the handle sticks to the snapped spot until
+                            // previousPoint moves by the snap's shift, so the next delta keeps the
+                            // finger's grab offset and the handle sticks to the snapped spot until
                             // the finger moves on.
-                            previousPoint = location1;
+                            previousPoint = location + (location1 - Center);
                             Center = location1;
                         }
                         else

@@ -90,11 +90,14 @@ namespace StandInPhone
     {
         public bool IsCameraAvailable => Phone.HasCamera;
 
-        public bool IsTakePhotoSupported => Phone.HasCamera;
+        // As on Android, the phone can take photos through a camera app whether or not it has a
+        // camera, and taking one without a camera fails.
+        public bool IsTakePhotoSupported => true;
 
         public bool IsPickPhotoSupported => true;
 
-        public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options) => Task.FromResult(TakeNamedPhoto());
+        public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options) =>
+            Phone.HasCamera ? Task.FromResult(TakeNamedPhoto()) : throw new NotSupportedException("The phone has no camera.");
 
         public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null) => Task.FromResult(TakeNamedPhoto());
 

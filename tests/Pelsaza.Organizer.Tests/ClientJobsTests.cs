@@ -1,11 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Pelsaza.Organizer.Domains.Infrastructure;
 using Pelsaza.Organizer.Models;
 using Pelsaza.Organizer.Tests.Support;
 using Pelsaza.Organizer.ViewModels;
 using Pelsaza.Organizer.ViewModels.Base;
 using Pelsaza.Organizer.Views;
+using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 using StandInPhone;
 using Xamarin.Forms;
@@ -83,6 +86,13 @@ namespace Pelsaza.Organizer.Tests
             TestPhone.Until(() => !viewModel.IsBusy);
             Assert.Empty(viewModel.Items);
             Phone.Allow(Permission.Phone);
+
+            var permissions = CrossPermissions.Current;
+            CrossPermissions.Current = new FailingPermissions();
+            Phone.Pull();
+            CrossPermissions.Current = permissions;
+            Phone.Pull();
+            TestPhone.Until(() => !viewModel.IsBusy && viewModel.Items.Any(), "the call log after a failed permission check");
 
             System.IO.File.WriteAllText(System.IO.Path.Combine(Phone.AppDataFolder, "calllog.json"), "not a call log");
             Phone.Pull();
@@ -276,6 +286,15 @@ namespace Pelsaza.Organizer.Tests
             Assert.Equal(("Офис под наем", "80 кв. м", "Дава под наем", "Публчна", "Офис"),
                 (offer.Title, offer.Description, offer.OfferType.Name, offer.Visibility.Name, offer.FirstType.Name));
             Assert.Single(TestPhone.Stored("Offer"), o => (string)o["ClientId"] == "client-2");
+
+            Phone.Tap("Нова оферта");
+            viewModel = (NewRealEstateViewModel)TestPhone.UntilVisible<NewRealEstatePage>().BindingContext;
+            UntilNomenclatures(() => viewModel.RealEstateTypes.Any());
+            FillNewOffer();
+            ViewModelLocator.Resolve<IHttpClientService>().ApplyTokenAuthorization("expired-token");
+            Phone.Tap("Запис");
+            TestPhone.Answer("Настъпи грешка. Моля опитайте отново!", "OK");
+            Assert.Single(TestPhone.Stored("Offer"), o => (string)o["ClientId"] == "client-2");
         }
 
         [DebugFact]
@@ -286,6 +305,16 @@ namespace Pelsaza.Organizer.Tests
             FillNewOffer();
             Phone.Tap("Запис");
             UntilOffersLoaded();
+        }
+
+        /// <summary>
+        /// A phone whose permission check fails.
+        /// </summary>
+        private sealed class FailingPermissions : IPermissions
+        {
+            public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission) => throw new InvalidOperationException("The permission check failed.");
+
+            public Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions) => throw new InvalidOperationException("The permission request failed.");
         }
     }
 }

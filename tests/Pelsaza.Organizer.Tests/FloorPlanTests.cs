@@ -27,6 +27,12 @@ namespace Pelsaza.Organizer.Tests
 
         private static string Icon(Tool tool) => Tools.Single(t => t.Tool == tool).Icon;
 
+        /// <summary>
+        /// Whether the button over the tool's icon can be tapped.
+        /// </summary>
+        private static bool Enabled(Tool tool) =>
+            ((Grid)Phone.Elements().OfType<Label>().Single(l => l.Text == Icon(tool)).Parent.Parent).Children.OfType<Button>().Single().IsEnabled;
+
         private static FloorPlanViewModel OpenSketch()
         {
             TestPhone.Launch();
@@ -89,6 +95,8 @@ namespace Pelsaza.Organizer.Tests
                 Assert.Equal(name, page.Title);
                 Assert.Equal(3, Phone.Elements().OfType<Button>().Count(b => !b.IsEnabled));
             }
+
+            Assert.All(Phone.Elements().OfType<Views.Common.MaterialIconLabel>(), l => Assert.Equal(Views.Common.MaterialIconLabel.Typeface, l.FontFamily));
         }
 
         [ReleaseFact]
@@ -130,8 +138,8 @@ namespace Pelsaza.Organizer.Tests
             Assert.Equal(new SKPoint(600, 700), room.TouchPoints[0].Center);
 
             var wall = Create(sketch, Tool.Walls, 900, 1500);
-            Drag(wall.TouchPoints[0].Center, new SKPoint(615, 1000));
-            Assert.Equal(new SKPoint(600, 1000), wall.TouchPoints[0].Center);
+            Drag(wall.TouchPoints[0].Center, new SKPoint(615, 600));
+            Assert.Equal(new SKPoint(600, 600), wall.TouchPoints[0].Center);
 
             Phone.Tap(Icon(Tool.Rooms));
             Phone.Tap(Icon(Tool.Select));
@@ -148,6 +156,15 @@ namespace Pelsaza.Organizer.Tests
             Phone.Touch(TouchActionType.Released, 350, 300, 2);
             Phone.Touch(TouchActionType.Released, 100, 300, 1);
             Assert.Equal(3, sketch.Matrix.ScaleX);
+
+            // Delete leaves the wall selected under the doors tool; a touch away from it
+            // deselects, pans, and ends in Select.
+            Create(sketch, Tool.Rooms, 300, 300);
+            Phone.Tap(Icon(Tool.Doors));
+            Phone.Tap(DeleteIcon);
+            TapCanvas(900, 300);
+            Assert.Equal("Избор", Phone.VisiblePage.Title);
+            Assert.Equal((false, true), (Enabled(Tool.Select), Enabled(Tool.Doors)));
         }
 
         [ReleaseFact]

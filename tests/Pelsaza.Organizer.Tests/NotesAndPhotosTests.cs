@@ -66,6 +66,13 @@ namespace Pelsaza.Organizer.Tests
             Phone.Tap("Отказ");
             TestPhone.UntilVisible<RealEstatesPage>();
             Assert.Equal(notes + 1, TestPhone.Stored("Note").Length);
+
+            OpenOption<NotePage>("Бележка");
+            Phone.Enter(NoteField, "Без връзка");
+            ViewModelLocator.Resolve<IHttpClientService>().ApplyTokenAuthorization("expired-token");
+            Phone.Tap("Създай");
+            TestPhone.Answer("Настъпи грешка. Моля опитайте отново!", "OK");
+            Assert.Equal(notes + 1, TestPhone.Stored("Note").Length);
         }
 
         [ReleaseFact]

@@ -114,13 +114,13 @@ namespace Pelsaza.Organizer.Tests
         [Fact]
         public void TouchPointSnapCombinesTheAxesOfSeveralElements()
         {
-            var left = Element<Room>(new SKPoint(0, 0), new SKPoint(100, 50));
-            var right = Element<Room>(new SKPoint(400, 290), new SKPoint(600, 400));
-            var elements = new List<BaseFloorPlanElement> { left, right };
+            var tall = Element<Room>(new SKPoint(0, 0), new SKPoint(100, 500));
+            var wide = Element<Room>(new SKPoint(0, 290), new SKPoint(600, 400));
+            var elements = new List<BaseFloorPlanElement> { tall, wide };
 
             Assert.Equal(new SKPoint(100, 290), TouchPoint.ShouldSnap(new SKPoint(110, 300), elements, null, Identity, null));
-            Assert.Equal(new SKPoint(100, 50), TouchPoint.ShouldSnap(new SKPoint(105, 55), elements, null, Identity, null));
-            Assert.Equal(new SKPoint(110, 290), TouchPoint.ShouldSnap(new SKPoint(110, 300), elements, left, Identity, null));
+            Assert.Equal(new SKPoint(100, 500), TouchPoint.ShouldSnap(new SKPoint(105, 495), elements, null, Identity, null));
+            Assert.Equal(new SKPoint(110, 290), TouchPoint.ShouldSnap(new SKPoint(110, 300), elements, tall, Identity, null));
             Assert.Equal(default, TouchPoint.ShouldSnap(new SKPoint(110, 300), elements, null, Identity, Element<TextElement>()));
         }
 

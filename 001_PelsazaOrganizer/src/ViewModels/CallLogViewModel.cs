@@ -65,8 +65,8 @@ namespace Pelsaza.Organizer.ViewModels
 			}
 			catch (System.Exception)
 			{
-				// On a permission exception this returns with IsBusy still true, so later loads
-				// stop at the guard.
+				// A failed permission check leaves the list as it was, and a later load tries again.
+				IsBusy = false;
 				return;
 			}
 

@@ -40,8 +40,8 @@ namespace Pelsaza.Organizer.ViewModels
 
 			TakePhotoButtonCommand = new Command(async () =>
 			{
-				// Either flag is enough to try the camera.
-				if (CrossMedia.Current.IsCameraAvailable || CrossMedia.Current.IsTakePhotoSupported)
+				// The camera is tried only when the device has one and can take photos.
+				if (CrossMedia.Current.IsCameraAvailable && CrossMedia.Current.IsTakePhotoSupported)
 				{
 					var statusCamera = await PermissionUtils.CheckPermissions(Permission.Camera);
 					if (statusCamera == PermissionStatus.Granted)

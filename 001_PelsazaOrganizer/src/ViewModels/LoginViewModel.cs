@@ -142,6 +142,8 @@ namespace Pelsaza.Organizer.ViewModels
 				}
 
 				_isBusy = value; OnPropertyChanged(nameof(IsBusy));
+				// Signing in is offered again only when the running sign-in ends.
+				((Command)AuthenticateCommand).ChangeCanExecute();
 			}
 		}
 

@@ -174,6 +174,11 @@ namespace Pelsaza.Organizer.ViewModels
 				{
 					var realEstatetoSave = RealEstate;
 					var realEstateId = await realEstateService.CreateRealEstate(RealEstate);
+					// A failed request gives no id: the offer was not saved.
+					if (realEstateId == null)
+					{
+						throw new InvalidOperationException("The offer was not saved.");
+					}
 					realEstatetoSave.Id = realEstateId;
 					OnPropertyChanged(nameof(RealEstate));
 					// Runs inside the try, so an exception from the success command also shows the

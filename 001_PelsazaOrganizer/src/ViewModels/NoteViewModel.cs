@@ -76,6 +76,7 @@ namespace Pelsaza.Organizer.ViewModels
         private bool isProcessing = false;
         private bool isActivityRunning = false;
         private bool timesUp;
+        private readonly object releaseLock = new object();
 
         public bool IsProcessing
         {
@@ -159,8 +160,8 @@ namespace Pelsaza.Organizer.ViewModels
             {
                 IsProcessing = false;
                 IsActivityRunning = false;
-                // RecordReleased runs before timesUp is set, so it is not skipped; the flag then
-                // makes a later release by the user return early.
+                // RecordReleased sets timesUp as it starts, so a later release by the user returns
+                // early.
                 RecordReleased();
                 timesUp = true;
             }
@@ -171,10 +172,14 @@ namespace Pelsaza.Organizer.ViewModels
         /// </summary>
         public async void RecordReleased()
         {
-            // The timer has already stopped the recording and disposed the timer; a second stop
-            // must not run.
-            if (timesUp)
-                return;
+            // The timer and the user's release can both come when the countdown reaches zero; the
+            // first stops the recording and disposes the timer, and a second stop must not run.
+            lock (releaseLock)
+            {
+                if (timesUp)
+                    return;
+                timesUp = true;
+            }
 
             recordTimer.Stop();
 
@@ -255,9 +260,14 @@ namespace Pelsaza.Organizer.ViewModels
                 };
                 await notesService.SaveAsync(note);
 
-                // The page is left only after a successful save; if the save throws, the finally
-                // block still restores Title and IsSaving.
+                // The page is left only after a successful save; if the save throws, the error is
+                // shown, the note stays on the page, and the finally block restores Title and
+                // IsSaving.
                 await App.Navigation.PopAsync();
+            }
+            catch (Exception)
+            {
+                await UserDialogs.Instance.AlertAsync("Настъпи грешка. Моля опитайте отново!");
             }
             finally
             {

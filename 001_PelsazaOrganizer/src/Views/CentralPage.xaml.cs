@@ -88,14 +88,14 @@ namespace Pelsaza.Organizer.Views {
 
                // The colour gradient runs vertically over a fixed 0–600 px span regardless of tile
                // size; Clamp repeats the last colour below 600 px.
-               var shaderColors = SKShader.CreateLinearGradient (
+               using var shaderColors = SKShader.CreateLinearGradient (
                   new SKPoint (100, 0),
                   new SKPoint (100, 600),
                   colors,
                   null,
                   SKShaderTileMode.Clamp);
 
-               SKPaint paintColors = new SKPaint {
+               using SKPaint paintColors = new SKPaint {
                   Shader = shaderColors,
                   BlendMode = SKBlendMode.SrcOut,
                };

@@ -41,7 +41,7 @@ namespace Pelsaza.Organizer.Views
                 };
                 iconLabel.SetBinding(Label.TextColorProperty, new Binding(enabledPath, converter: colorConverter));
                 iconLabel.FontSize = Device.GetNamedSize(NamedSize.Large, iconLabel);
-                iconLabel.Font = Font.SystemFontOfSize(25, FontAttributes.Bold);
+                iconLabel.Font = Font.OfSize(MaterialIconLabel.Typeface, 25).WithAttributes(FontAttributes.Bold);
 
                 var iconStack = new StackLayout
                 {

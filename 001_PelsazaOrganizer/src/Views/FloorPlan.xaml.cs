@@ -147,7 +147,7 @@ namespace Pelsaza.Organizer.Views
 
         private void DrawSquareGrid(SKCanvas canvas)
         {
-            var gridPaint = new SKPaint
+            using var gridPaint = new SKPaint
             {
                 Color = SKColors.BlueViolet.WithAlpha(32),
                 Style = SKPaintStyle.Stroke,
@@ -219,7 +219,7 @@ namespace Pelsaza.Organizer.Views
                     bounds.Left -= 100;
                     bounds.Top -= 100;
                     var bitmap = new SKBitmap(bounds.Width, bounds.Height, false);
-                    var canvas = new SKCanvas(bitmap);
+                    using var canvas = new SKCanvas(bitmap);
                     // The translation by -Left and -Top moves the padded bounds' top-left corner
                     // to the bitmap origin. In the example above, a point at (-50, -80) maps to
                     // (0, 0).

@@ -3,6 +3,7 @@ using Pelsaza.Organizer.Domains;
 using Pelsaza.Organizer.Models;
 using Pelsaza.Organizer.Models.Dto;
 using Pelsaza.Organizer.WebService;
+using System;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -42,7 +43,11 @@ namespace Pelsaza.Organizer.Services
         }
       };
 
-      await HttpClientService.MakeRequestAsync<string>(HttpMethod.Post, requestUri, noteDto);
+      // A failed request gives no id, and the note is not saved.
+      if (await HttpClientService.MakeRequestAsync<string>(HttpMethod.Post, requestUri, noteDto) == null)
+      {
+        throw new InvalidOperationException("The note was not saved.");
+      }
     }
 
     private async Task SaveEvent(Note note)
@@ -68,7 +73,11 @@ namespace Pelsaza.Organizer.Services
         Phone = note.CallLogItem.Phone
       };
 
-      await HttpClientService.MakeRequestAsync<string>(HttpMethod.Post, requestUri, noteDto);
+      // A failed request gives no id, and the note is not saved.
+      if (await HttpClientService.MakeRequestAsync<string>(HttpMethod.Post, requestUri, noteDto) == null)
+      {
+        throw new InvalidOperationException("The note was not saved.");
+      }
     }
   }
 }

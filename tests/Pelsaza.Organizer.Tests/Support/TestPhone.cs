@@ -92,8 +92,11 @@ namespace Pelsaza.Organizer.Tests.Support
             return dialog;
         }
 
-        public static void WriteCallLog(params CallLogItem[] items) =>
+        public static void WriteCallLog(params CallLogItem[] items)
+        {
+            Start();
             File.WriteAllText(Path.Combine(Phone.AppDataFolder, "calllog.json"), Newtonsoft.Json.JsonConvert.SerializeObject(items));
+        }
 
         /// <summary>
         /// The JSON lines the API stand-in printed for the records of that kind.

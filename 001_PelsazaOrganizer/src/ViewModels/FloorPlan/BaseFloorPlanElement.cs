@@ -35,22 +35,16 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan
         };
 
         /// <summary>
-        /// A new paint is built on every read.
+        /// One label paint for each element, shared by every Draw call.
         /// </summary>
-        public SKPaint LabelPaint
+        public SKPaint LabelPaint { get; } = new SKPaint
         {
-            get
-            {
-                return new SKPaint
-                {
-                    IsAntialias = true,
-                    Style = SKPaintStyle.StrokeAndFill,
-                    Color = SKColors.Black,
-                    StrokeWidth = 1,
-                    TextSize = 20,
-                };
-            }
-        }
+            IsAntialias = true,
+            Style = SKPaintStyle.StrokeAndFill,
+            Color = SKColors.Black,
+            StrokeWidth = 1,
+            TextSize = 20,
+        };
 
         public int Priority { get; set; }
 

@@ -259,8 +259,8 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan
 
                 try
                 {
-                    var pixmap = bmp.PeekPixels();
-                    var bytes = pixmap.Encode(SKEncodedImageFormat.Png, 100);
+                    using var pixmap = bmp.PeekPixels();
+                    using var bytes = pixmap.Encode(SKEncodedImageFormat.Png, 100);
                     var data = bytes.ToArray();
 
                     // Stays null without storage permission; it is awaited only under the same
@@ -437,6 +437,7 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan
                 }
 
                 this.CurrentTool = Tool.Select;
+                this.ChangeButtonEnabled();
             }
         }
 
@@ -574,6 +575,7 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan
                             if (this.touchIds.Count == 0 && this.touchDictionary.Count == 0)
                             {
                                 this.CurrentTool = Tool.Select;
+                                this.ChangeButtonEnabled();
                             }
 
                             this.CanvasView.InvalidateSurface();

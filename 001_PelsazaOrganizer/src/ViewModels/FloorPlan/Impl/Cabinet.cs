@@ -16,7 +16,7 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
             this.TouchPoints = this.CreateTouchPoints(2, startPoint, 10, isTilted: true);
         }
 
-        public override SKPaint DefaultPaint => new SKPaint()
+        public override SKPaint DefaultPaint { get; } = new SKPaint()
         {
             IsAntialias = true,
             Style = SKPaintStyle.Stroke,
@@ -45,13 +45,13 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
         /// </summary>
         public override bool Contains(SKPoint point, SKMatrix matrix)
         {
-            var region = new SKRegion();
+            using var region = new SKRegion();
             region.SetPath(this.Path);
 
-            var pointPath = new SKPath();
+            using var pointPath = new SKPath();
             pointPath.AddCircle(point.X, point.Y, GetContainmentDistance(matrix), SKPathDirection.Clockwise);
 
-            var pointRegion = new SKRegion();
+            using var pointRegion = new SKRegion();
             pointRegion.SetPath(pointPath);
 
             return region.Intersects(pointRegion);

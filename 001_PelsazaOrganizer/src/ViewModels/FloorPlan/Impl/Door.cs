@@ -5,7 +5,7 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
 
     public class Door : BaseFloorPlanElement
     {
-        public SKPaint ThresholdPaint => new SKPaint
+        public SKPaint ThresholdPaint { get; } = new SKPaint
         {
             IsAntialias = true,
             Style = SKPaintStyle.StrokeAndFill,
@@ -13,7 +13,7 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
             StrokeWidth = 8
         };
 
-        public SKPaint WhitePaint => new SKPaint
+        public SKPaint WhitePaint { get; } = new SKPaint
         {
             IsAntialias = true,
             Style = SKPaintStyle.StrokeAndFill,
@@ -24,8 +24,7 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
         public SKPath ArcPath { get; set; }
 
         /// <summary>
-        /// Created once per door and shared by every redraw, unlike the other paints, which are
-        /// rebuilt on each access.
+        /// Created once per door and shared by every redraw, like the other paints.
         /// </summary>
         private SKPaint DottedStrokePaint = new SKPaint()
         {
@@ -58,11 +57,13 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
             var a = this.Path.GetLine()[0];
             var b = this.Path.GetLine()[1];
 
-            var length = new SKPathMeasure(this.Path, false, 1).Length;
+            using var pathMeasure = new SKPathMeasure(this.Path, false, 1);
+            var length = pathMeasure.Length;
 
             // Square of radius equal to the door length around the hinge, so the arc is the swing
             // of the door.
             var arcRect = new SKRect(a.X - length, a.Y - length, a.X + length, a.Y + length);
+            this.ArcPath?.Dispose();
             this.ArcPath = new SKPath();
             var horizonAngle = AngleFromHorizon(a.X, a.Y, b.X, b.Y);
             this.ArcPath.MoveTo(a);
@@ -83,13 +84,13 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
         /// </summary>
         public override bool Contains(SKPoint point, SKMatrix matrix)
         {
-            var region = new SKRegion();
+            using var region = new SKRegion();
             region.SetPath(this.ArcPath);
 
-            var pointPath = new SKPath();
+            using var pointPath = new SKPath();
             pointPath.AddCircle(point.X, point.Y, GetContainmentDistance(matrix), SKPathDirection.Clockwise);
 
-            var pointRegion = new SKRegion();
+            using var pointRegion = new SKRegion();
             pointRegion.SetPath(pointPath);
 
             return region.Intersects(pointRegion);

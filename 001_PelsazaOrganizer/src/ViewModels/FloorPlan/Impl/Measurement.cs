@@ -7,7 +7,7 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
     /// </summary>
     public class Measurement : BaseFloorPlanElement
     {
-        public override SKPaint DefaultPaint =>
+        public override SKPaint DefaultPaint { get; } =
             new()
             {
                 Style = SKPaintStyle.StrokeAndFill,
@@ -36,7 +36,7 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
 
         protected override void Decorate(SKCanvas canvas)
         {
-            SKPathMeasure measure = new SKPathMeasure(Path);
+            using SKPathMeasure measure = new SKPathMeasure(Path);
             float hOffset = 20;
             float vOffset = 10;
             // The text starts half the leftover length in, so it sits centred, and -vOffset moves
@@ -53,7 +53,7 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
                                 secondPoint.X + arrowarc, secondPoint.Y + arrowarc);
             hOffset = 0;
             vOffset = 0;
-            SKPath arrow = new SKPath();
+            using SKPath arrow = new SKPath();
             var angle = AngleFromHorizon(firstPoint.X + hOffset, firstPoint.Y + vOffset,
                                                              secondPoint.X + hOffset, secondPoint.Y + vOffset);
             // Each arrow stroke runs from an endpoint to the end of an arc on a circle of radius
@@ -64,19 +64,19 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
             // two strokes at each end, mirrored about the line's angle.
             arrow.ArcTo(endRect, (float)angle, 150, false);
             canvas.DrawLine(secondPoint, arrow.LastPoint, DefaultPaint);
-            arrow = new SKPath();
+            arrow.Reset();
             angle = AngleFromHorizon(firstPoint.X + hOffset, firstPoint.Y + vOffset,
                                                                secondPoint.X + hOffset, secondPoint.Y + vOffset);
             arrow.MoveTo(secondPoint);
             arrow.ArcTo(endRect, (float)angle, -150, false);
             canvas.DrawLine(secondPoint, arrow.LastPoint, DefaultPaint);
-            arrow = new SKPath();
+            arrow.Reset();
             angle = AngleFromHorizon(firstPoint.X + hOffset, firstPoint.Y + vOffset,
                                                                secondPoint.X + hOffset, secondPoint.Y + vOffset);
             arrow.MoveTo(firstPoint);
             arrow.ArcTo(startRect, (float)angle, 30, false);
             canvas.DrawLine(firstPoint, arrow.LastPoint, DefaultPaint);
-            arrow = new SKPath();
+            arrow.Reset();
             angle = AngleFromHorizon(firstPoint.X + hOffset, firstPoint.Y + vOffset,
                                                                secondPoint.X + hOffset, secondPoint.Y + vOffset);
             arrow.MoveTo(firstPoint);

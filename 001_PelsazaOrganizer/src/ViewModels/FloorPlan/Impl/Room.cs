@@ -64,25 +64,25 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
                 Top = (int)Math.Ceiling(rect.Top - containmentRadius / 2),
                 Bottom = (int)Math.Ceiling(rect.Bottom + containmentRadius / 2),
             };
-            SKRegion firstRegion = new SKRegion();
+            using SKRegion firstRegion = new SKRegion();
             firstRegion.SetRect(probeRect);
 
-            SKPath probePath = new SKPath();
+            using SKPath probePath = new SKPath();
             // The tap is a circle with the full containment radius, and any overlap with the grown
             // rectangle counts as a hit.
             probePath.AddCircle(point.X, point.Y, containmentRadius);
-            SKRegion secondRegion = new SKRegion();
+            using SKRegion secondRegion = new SKRegion();
             secondRegion.SetPath(probePath);
             return firstRegion.Intersects(secondRegion);
         }
         /// <summary>
-        /// True when coord lies within snapDistance of testCoord and within the span from tlCoord
-        /// to brCoord, widened by snapDistance.
+        /// True when coord lies within snapDistance of testCoord and spanCoord, on the other axis,
+        /// within the span from tlCoord to brCoord, widened by snapDistance.
         /// </summary>
-        private bool ShouldSnapToAxis(float coord, float testCoord, float tlCoord, float brCoord, float snapDistance)
+        private bool ShouldSnapToAxis(float coord, float testCoord, float spanCoord, float tlCoord, float brCoord, float snapDistance)
         {
             return (testCoord - snapDistance <= coord && coord <= testCoord + snapDistance) &&
-                (tlCoord - snapDistance <= coord && coord <= brCoord + snapDistance);
+                (tlCoord - snapDistance <= spanCoord && spanCoord <= brCoord + snapDistance);
         }
         /// <summary>
         /// Pulls each coordinate onto an edge within snap distance, testing each axis on its own.
@@ -95,10 +95,10 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
             SKPoint topLeft = new SKPoint(Math.Min(TouchPoints[0].Center.X, TouchPoints[1].Center.X), Math.Min(TouchPoints[0].Center.Y, TouchPoints[1].Center.Y));
             SKPoint bottomRight = new SKPoint(Math.Max(TouchPoints[0].Center.X, TouchPoints[1].Center.X), Math.Max(TouchPoints[0].Center.Y, TouchPoints[1].Center.Y));
 
-            bool shouldSnapLeft = ShouldSnapToAxis(point.X, topLeft.X, topLeft.X, bottomRight.X, snapDistance);
-            bool shouldSnapRight = ShouldSnapToAxis(point.X, bottomRight.X, topLeft.X, bottomRight.X, snapDistance);
-            bool shouldSnapUp = ShouldSnapToAxis(point.Y, topLeft.Y, topLeft.Y, bottomRight.Y, snapDistance);
-            bool shouldSnapDown = ShouldSnapToAxis(point.Y, bottomRight.Y, topLeft.Y, bottomRight.Y, snapDistance);
+            bool shouldSnapLeft = ShouldSnapToAxis(point.X, topLeft.X, point.Y, topLeft.Y, bottomRight.Y, snapDistance);
+            bool shouldSnapRight = ShouldSnapToAxis(point.X, bottomRight.X, point.Y, topLeft.Y, bottomRight.Y, snapDistance);
+            bool shouldSnapUp = ShouldSnapToAxis(point.Y, topLeft.Y, point.X, topLeft.X, bottomRight.X, snapDistance);
+            bool shouldSnapDown = ShouldSnapToAxis(point.Y, bottomRight.Y, point.X, topLeft.X, bottomRight.X, snapDistance);
             if (shouldSnapLeft || shouldSnapRight || shouldSnapUp || shouldSnapDown)
             {
                 return new SKPoint()

@@ -60,19 +60,21 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
             SKPoint p1 = line[0];
             SKPoint p2 = line[1];
 
-            SKPath firstPath = new SKPath();
+            using SKPath firstPath = new SKPath();
             firstPath.MoveTo(point);
             firstPath.LineTo(p1);
-            float firstDist = new SKPathMeasure(firstPath).Length;
+            using SKPathMeasure firstMeasure = new SKPathMeasure(firstPath);
+            float firstDist = firstMeasure.Length;
             if (firstDist <= snapDistance)
             {
                 return p1;
             }
             
-            SKPath secondPath = new SKPath();
+            using SKPath secondPath = new SKPath();
             secondPath.MoveTo(point);
             secondPath.LineTo(p2);
-            float secondDist = new SKPathMeasure(secondPath).Length;
+            using SKPathMeasure secondMeasure = new SKPathMeasure(secondPath);
+            float secondDist = secondMeasure.Length;
             if (secondDist <= snapDistance)
             {
                 return p2;
