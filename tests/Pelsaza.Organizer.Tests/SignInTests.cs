@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Pelsaza.Organizer.Domains;
 using Pelsaza.Organizer.Domains.Infrastructure;
+using Pelsaza.Organizer.Models;
 using Pelsaza.Organizer.Tests.Support;
 using Pelsaza.Organizer.ViewModels;
 using Pelsaza.Organizer.ViewModels.Base;
@@ -100,6 +101,13 @@ namespace Pelsaza.Organizer.Tests
             var nomenclatures = ViewModelLocator.Resolve<INomenclatureService>();
             Assert.Equal(4, nomenclatures.GetOfferTypesAsync().Result.Count());
             Assert.Contains(nomenclatures.GetRealEstateTypesAsync().Result, t => t.Name == "Ателие");
+
+            // A note from a call with no offer, and an offer with no client, as the models allow.
+            ViewModelLocator.Resolve<INotesService>().SaveAsync(new Note { Description = "Обаждане", CallLogItem = new CallLogItem { Phone = "0899 111 222" } }).Wait();
+            Assert.Equal("Обаждане", (string)TestPhone.Stored("Event").Last()["Event"]["Description"]);
+            var types = nomenclatures.GetOfferTypesAsync().Result;
+            var offer = new RealEstate { Title = "Гараж", OfferType = types.First(), Visibility = nomenclatures.GetOfferVisibilityTypesAsync().First(), FirstType = types.First() };
+            Assert.Equal(ViewModelLocator.Resolve<IRealEstateService>().CreateRealEstate(offer).Result, (string)TestPhone.Stored("Offer").Last()["Offer"]["Id"]);
         }
     }
 }

@@ -60,11 +60,11 @@ namespace Pelsaza.Organizer.Services
         Description = note.Description,
         Client = new ClientDto
         {
-          Id = note.RealEstate.Client.Id
+          Id = note.RealEstate?.Client?.Id
         },
         Offer = new OfferDto
         {
-          Id = note.RealEstate.Id
+          Id = note.RealEstate?.Id
         },
         CallType = note.CallLogItem.CallType,
         Date = note.CallLogItem.Date,

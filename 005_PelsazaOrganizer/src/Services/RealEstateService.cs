@@ -36,7 +36,7 @@ namespace Pelsaza.Organizer.Services
         Description = realEstate.Description,
         Client = new ClientDto
         {
-          Id = realEstate.Client.Id
+          Id = realEstate.Client?.Id
         },
         Type = realEstate.Type
       };

@@ -59,7 +59,7 @@ namespace Pelsaza.Organizer.WebService
 
     public async Task<TResult> MakeRequestAsync<TResult>(HttpMethod httpMethod, string requestUri, object data = null, bool isMultipart = false)
     {
-      var response = await GetResponseAsync(httpMethod, requestUri, data, isMultipart);
+      using var response = await GetResponseAsync(httpMethod, requestUri, data, isMultipart);
 
       TResult result = default;
       if (response == null)
@@ -102,7 +102,7 @@ namespace Pelsaza.Organizer.WebService
     private async Task<HttpResponseMessage> GetResponseAsync(HttpMethod httpMethod, string requestUri, object data = null, bool isMultipart = false)
     {
       HttpResponseMessage result;
-      var request = new HttpRequestMessage(httpMethod, requestUri);
+      using var request = new HttpRequestMessage(httpMethod, requestUri);
 
       if (httpMethod == HttpMethod.Post || httpMethod == HttpMethod.Put || httpMethod == HttpMethod.Delete || httpMethod == HttpPatch)
       {
