@@ -287,9 +287,7 @@ namespace Pelsaza.Organizer.Tests
                 (offer.Title, offer.Description, offer.OfferType.Name, offer.Visibility.Name, offer.FirstType.Name));
             Assert.Single(TestPhone.Stored("Offer"), o => (string)o["ClientId"] == "client-2");
 
-            Phone.Tap("Нова оферта");
-            viewModel = (NewRealEstateViewModel)TestPhone.UntilVisible<NewRealEstatePage>().BindingContext;
-            UntilNomenclatures(() => viewModel.RealEstateTypes.Any());
+            OpenNewOffer("Петър Иванов");
             FillNewOffer();
             ViewModelLocator.Resolve<IHttpClientService>().ApplyTokenAuthorization("expired-token");
             Phone.Tap("Запис");

@@ -163,7 +163,6 @@ namespace Pelsaza.Organizer.ViewModels
                 // RecordReleased sets timesUp as it starts, so a later release by the user returns
                 // early.
                 RecordReleased();
-                timesUp = true;
             }
         }
 

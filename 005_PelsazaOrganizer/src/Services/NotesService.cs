@@ -43,11 +43,7 @@ namespace Pelsaza.Organizer.Services
         }
       };
 
-      // A failed request gives no id, and the note is not saved.
-      if (await HttpClientService.MakeRequestAsync<string>(HttpMethod.Post, requestUri, noteDto) == null)
-      {
-        throw new InvalidOperationException("The note was not saved.");
-      }
+      await PostNote(requestUri, noteDto);
     }
 
     private async Task SaveEvent(Note note)
@@ -73,7 +69,14 @@ namespace Pelsaza.Organizer.Services
         Phone = note.CallLogItem.Phone
       };
 
-      // A failed request gives no id, and the note is not saved.
+      await PostNote(requestUri, noteDto);
+    }
+
+    /// <summary>
+    /// A failed request gives no id, and the note is not saved.
+    /// </summary>
+    private async Task PostNote(string requestUri, object noteDto)
+    {
       if (await HttpClientService.MakeRequestAsync<string>(HttpMethod.Post, requestUri, noteDto) == null)
       {
         throw new InvalidOperationException("The note was not saved.");
