@@ -76,14 +76,14 @@ namespace Pelsaza.Organizer
 
                         // A default (0,0) result means no snap, so a real snap target at the
                         // origin is treated as no snap.
-                        SKPoint location1 = ShouldSnap(Center, pathDataList, selectedElement, matrix, ParentElement);
-                        if (location1 != default(SKPoint))
+                        SKPoint snapLocation = ShouldSnap(Center, pathDataList, selectedElement, matrix, ParentElement);
+                        if (snapLocation != default(SKPoint))
                         {
                             // previousPoint moves by the snap's shift, so the next delta keeps the
                             // finger's grab offset and the handle sticks to the snapped spot until
                             // the finger moves on.
-                            previousPoint = location + (location1 - Center);
-                            Center = location1;
+                            previousPoint = location + (snapLocation - Center);
+                            Center = snapLocation;
                         }
                         else
                         {

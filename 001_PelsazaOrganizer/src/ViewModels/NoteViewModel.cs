@@ -193,9 +193,9 @@ namespace Pelsaza.Organizer.ViewModels
                     // The native recorder writes to this fixed file name in the directory stored
                     // under external_app_directory.
                     var filePath = System.IO.Path.Combine(Application.Current.Properties["external_app_directory"] as string, Constants.AudioFilename);
-                    using (var fileStream2 = new System.IO.FileStream(filePath, System.IO.FileMode.Open))
+                    using (var fileStream = new System.IO.FileStream(filePath, System.IO.FileMode.Open))
                     {
-                        var result = await speechService.RecognizeSpeechAsync(fileStream2, audioRecorderService.GetSampleRateHertz());
+                        var result = await speechService.RecognizeSpeechAsync(fileStream, audioRecorderService.GetSampleRateHertz());
                         if (result != null)
                         {
                             // Joins the most confident transcript of each result with spaces;
@@ -206,10 +206,10 @@ namespace Pelsaza.Organizer.ViewModels
                             {
                                 // Only the first character is capitalized, which gives the
                                 // dictated fragment a sentence start.
-                                var result2 = string.Concat(char.ToUpper(concatenated[0]).ToString(), concatenated.Substring(1));
+                                var sentence = string.Concat(char.ToUpper(concatenated[0]).ToString(), concatenated.Substring(1));
                                 // Each new fragment after the first is added after a ". ", so
                                 // several recordings build up one text.
-                                Description += string.IsNullOrEmpty(Description) ? result2 : $". {result2}";
+                                Description += string.IsNullOrEmpty(Description) ? sentence : $". {sentence}";
                             }
                         }
                     }

@@ -51,7 +51,7 @@ namespace Pelsaza.Organizer.Services
       var endpoint = ConfigurationManager.Endpoints.SaveEvent;
       var requestUri = BaseAddress + endpoint;
 
-      var noteDto = new EventDto
+      var eventDto = new EventDto
       {
         Description = note.Description,
         Client = new ClientDto
@@ -69,7 +69,7 @@ namespace Pelsaza.Organizer.Services
         Phone = note.CallLogItem.Phone
       };
 
-      await PostNote(requestUri, noteDto);
+      await PostNote(requestUri, eventDto);
     }
 
     /// <summary>

@@ -80,7 +80,7 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
                 return p2;
             }
 
-            SKPoint p4 = new SKPoint(0, 0);
+            SKPoint foot = new SKPoint(0, 0);
 
             // Nudging one endpoint keeps udenom non-zero when both ends coincide.
             if (p1.X == p2.X && p1.Y == p2.Y)
@@ -93,17 +93,17 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
             float u = (((point.X - p1.X) * (p2.X - p1.X)) + ((point.Y - p1.Y) * (p2.Y - p1.Y)));
             float udenom = (float)(Math.Pow(p2.X - p1.X, 2) + Math.Pow(p2.Y - p1.Y, 2));
             u = u / udenom;
-            p4.X = p1.X + (u * (p2.X - p1.X));
-            p4.Y = p1.Y + (u * (p2.Y - p1.Y));
+            foot.X = p1.X + (u * (p2.X - p1.X));
+            foot.Y = p1.Y + (u * (p2.Y - p1.Y));
 
             float minx = Math.Min(p1.X, p2.X);
             float miny = Math.Min(p1.Y, p2.Y);
             float maxx = Math.Max(p1.X, p2.X);
             float maxy = Math.Max(p1.Y, p2.Y);
 
-            if (p4.X >= minx && p4.X <= maxx && p4.Y >= miny && p4.Y <= maxy)
+            if (foot.X >= minx && foot.X <= maxx && foot.Y >= miny && foot.Y <= maxy)
             {
-                return p4;
+                return foot;
             }
             else
             {
