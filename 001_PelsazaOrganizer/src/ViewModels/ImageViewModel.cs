@@ -82,12 +82,12 @@ namespace Pelsaza.Organizer.ViewModels
 				IsActivityRunning = false;
 			});
 
-			ExacuteSaveCommand = new Command(async () => await ExecuteSave());
+			ExecuteSaveCommand = new Command(async () => await ExecuteSave());
 		}
 
 		public bool IsSaving { get; private set; }
 
-		public Command ExacuteSaveCommand { get; set; }
+		public Command ExecuteSaveCommand { get; set; }
 
 		public Command TakePhotoButtonCommand { get; set; }
 

@@ -16,27 +16,27 @@ namespace Pelsaza.Organizer.ViewModels
 	public class NewClientViewModel : BaseViewModel
 	{
 		private readonly IClientService clientService;
-		private readonly INomenclatureService nomeclatureService;
+		private readonly INomenclatureService nomenclatureService;
 		private readonly IUserDialogs userDialogs;
 		private bool hasErrors;
 		private Client client;
 		private IEnumerable<Nomenclature> offerTypes;
 		private IEnumerable<Nomenclature> realEstateTypes;
 
-		public NewClientViewModel(IClientService clientService, INomenclatureService nomeclatureService, IUserDialogs userDialogs)
+		public NewClientViewModel(IClientService clientService, INomenclatureService nomenclatureService, IUserDialogs userDialogs)
 		{
 			this.clientService = clientService;
-			this.nomeclatureService = nomeclatureService;
+			this.nomenclatureService = nomenclatureService;
 			this.userDialogs = userDialogs;
 
 			// Empty lists let pickers bind before the nomenclatures arrive.
 			OfferTypes = new List<Nomenclature>();
 			RealEstateTypes = new List<Nomenclature>();
 
-			ExacuteSaveClientCommand = new Command(async () => await ExacuteSaveClient());
+			ExecuteSaveClientCommand = new Command(async () => await ExecuteSaveClient());
 		}
 
-		public Command ExacuteSaveClientCommand { get; set; }
+		public Command ExecuteSaveClientCommand { get; set; }
 
 		public Command SaveSuccessAction { get; private set; }
 
@@ -121,8 +121,8 @@ namespace Pelsaza.Organizer.ViewModels
 			IsBusy = true;
 			try
 			{
-				OfferTypes = await nomeclatureService.GetOfferTypesAsync();
-				RealEstateTypes = await nomeclatureService.GetRealEstateTypesAsync();
+				OfferTypes = await nomenclatureService.GetOfferTypesAsync();
+				RealEstateTypes = await nomenclatureService.GetRealEstateTypesAsync();
 			}
 			catch (Exception)
 			{
@@ -140,7 +140,7 @@ namespace Pelsaza.Organizer.ViewModels
 		/// <summary>
 		/// Invalid input only sets HasErrors; the service is not called.
 		/// </summary>
-		private async Task ExacuteSaveClient()
+		private async Task ExecuteSaveClient()
 		{
 			if (IsBusy)
 			{

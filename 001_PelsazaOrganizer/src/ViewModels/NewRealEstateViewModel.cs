@@ -14,7 +14,7 @@ namespace Pelsaza.Organizer.ViewModels
 	public class NewRealEstateViewModel : BaseViewModel
 	{
 		private readonly IRealEstateService realEstateService;
-		private readonly INomenclatureService nomeclatureService;
+		private readonly INomenclatureService nomenclatureService;
 		private bool hasErrors;
 
 		private RealEstate realEstate;
@@ -22,19 +22,19 @@ namespace Pelsaza.Organizer.ViewModels
 		private IEnumerable<Nomenclature> realEstateTypes;
 		private IEnumerable<Nomenclature> offerVisibilityTypes;
 
-		public NewRealEstateViewModel(IRealEstateService realEstateService, INomenclatureService nomeclatureService)
+		public NewRealEstateViewModel(IRealEstateService realEstateService, INomenclatureService nomenclatureService)
 		{
 			this.realEstateService = realEstateService;
-			this.nomeclatureService = nomeclatureService;
+			this.nomenclatureService = nomenclatureService;
 
 			OfferTypes = new List<Nomenclature>();
 			RealEstateTypes = new List<Nomenclature>();
 			OfferVisibilityTypes = new List<Nomenclature>();
 
-			ExacuteSaveClientCommand = new Command(async () => await ExacuteSaveClient());
+			ExecuteSaveRealEstateCommand = new Command(async () => await ExecuteSaveRealEstate());
 		}
 
-		public Command ExacuteSaveClientCommand { get; set; }
+		public Command ExecuteSaveRealEstateCommand { get; set; }
 
 		public Command SaveSuccessAction { get; private set; }
 
@@ -133,10 +133,10 @@ namespace Pelsaza.Organizer.ViewModels
 			IsBusy = true;
 			try
 			{
-				OfferTypes = await nomeclatureService.GetOfferTypesAsync();
-				RealEstateTypes = await nomeclatureService.GetRealEstateTypesAsync();
+				OfferTypes = await nomenclatureService.GetOfferTypesAsync();
+				RealEstateTypes = await nomenclatureService.GetRealEstateTypesAsync();
 				// This call is not awaited; its result is assigned as it is returned.
-				OfferVisibilityTypes = nomeclatureService.GetOfferVisibilityTypesAsync();
+				OfferVisibilityTypes = nomenclatureService.GetOfferVisibilityTypesAsync();
 			}
 			catch (Exception)
 			{
@@ -151,10 +151,7 @@ namespace Pelsaza.Organizer.ViewModels
 			SaveSuccessAction = command;
 		}
 
-		/// <summary>
-		/// Despite the name, this saves a RealEstate.
-		/// </summary>
-		private async Task ExacuteSaveClient()
+		private async Task ExecuteSaveRealEstate()
 		{
 			if (IsBusy)
 			{
@@ -172,14 +169,14 @@ namespace Pelsaza.Organizer.ViewModels
 				HasErrors = false;
 				try
 				{
-					var realEstatetoSave = RealEstate;
+					var realEstateToSave = RealEstate;
 					var realEstateId = await realEstateService.CreateRealEstate(RealEstate);
 					// A failed request gives no id: the offer was not saved.
 					if (realEstateId == null)
 					{
 						throw new InvalidOperationException("The offer was not saved.");
 					}
-					realEstatetoSave.Id = realEstateId;
+					realEstateToSave.Id = realEstateId;
 					OnPropertyChanged(nameof(RealEstate));
 					// Runs inside the try, so an exception from the success command also shows the
 					// error alert.

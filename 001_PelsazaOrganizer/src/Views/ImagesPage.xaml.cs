@@ -30,7 +30,7 @@ namespace Pelsaza.Organizer.Views
                 // The flag is cleared as soon as Execute returns, so it only blocks clicks that
                 // arrive while Execute is still running.
                 isNavigating = true;
-                viewModel.ExacuteSaveCommand.Execute(null);
+                viewModel.ExecuteSaveCommand.Execute(null);
                 isNavigating = false;
             }
         }

@@ -53,8 +53,7 @@ namespace Pelsaza.Organizer.Views
             if (!isNavigating)
             {
                 isNavigating = true;
-                //Exacute
-                viewModel.ExacuteSaveClientCommand.Execute(null);
+                viewModel.ExecuteSaveClientCommand.Execute(null);
                 // ICommand.Execute returns without awaiting, so the flag only blocks re-entry
                 // while the command runs synchronously.
                 isNavigating = false;

@@ -47,7 +47,7 @@ namespace Pelsaza.Organizer.Views
 				// The flag is cleared as soon as Execute returns, so it only blocks taps that
 				// arrive during that call.
 				isNavigating = true;
-				viewModel.ExacuteSaveClientCommand.Execute(null);
+				viewModel.ExecuteSaveRealEstateCommand.Execute(null);
 				isNavigating = false;
 			}
 		}
