@@ -1,5 +1,6 @@
 using Pelsaza.Organizer.Domains;
 using Pelsaza.Organizer.Domains.Infrastructure;
+using Pelsaza.Organizer.Models.Enum;
 using Pelsaza.Organizer.WebService;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -25,9 +26,9 @@ namespace Pelsaza.Organizer.Services
       var multipartContent = new MultipartFormDataContent
       {
         { new StringContent(realEstateId), "ObjectId" },
-        { new StringContent("Ad"), "ObjectType" },
-        { new StringContent(isFloorPlan ? "Sketch" : "Image"), "AttachmentType" },
-        { content, "Blob", $"{(isFloorPlan ? "Sketch" : "Image")}.png" }
+        { new StringContent(ObjectTypes.Ad), "ObjectType" },
+        { new StringContent(isFloorPlan ? AttachmentTypes.Sketch : AttachmentTypes.Image), "AttachmentType" },
+        { content, "Blob", $"{(isFloorPlan ? AttachmentTypes.Sketch : AttachmentTypes.Image)}.png" }
       };
 
       return await HttpClientService.MakeRequestAsync<bool>(HttpMethod.Post, requestUri, multipartContent, true);

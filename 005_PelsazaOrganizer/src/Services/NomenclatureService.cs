@@ -1,6 +1,7 @@
 using Pelsaza.Organizer.Domains;
 using Pelsaza.Organizer.Domains.Infrastructure;
 using Pelsaza.Organizer.Models;
+using Pelsaza.Organizer.Models.Enum;
 using Pelsaza.Organizer.WebService;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -16,7 +17,7 @@ namespace Pelsaza.Organizer.Services
 
     public async Task<IEnumerable<Nomenclature>> GetOfferTypesAsync()
     {
-      var endpoint = string.Format(ConfigurationManager.Endpoints.Nomenclatures, "OfferTypes");
+      var endpoint = string.Format(ConfigurationManager.Endpoints.Nomenclatures, NomenclatureTypes.OfferTypes);
       var requestUri = BaseAddress + endpoint;
       return await HttpClientService.MakeRequestAsync<List<Nomenclature>>(HttpMethod.Get, requestUri);
     }
@@ -33,7 +34,7 @@ namespace Pelsaza.Organizer.Services
 
     public async Task<IEnumerable<Nomenclature>> GetRealEstateTypesAsync()
     {
-      var endpoint = string.Format(ConfigurationManager.Endpoints.Nomenclatures, "RealEstateTypes");
+      var endpoint = string.Format(ConfigurationManager.Endpoints.Nomenclatures, NomenclatureTypes.RealEstateTypes);
       var requestUri = BaseAddress + endpoint;
       return await HttpClientService.MakeRequestAsync<List<Nomenclature>>(HttpMethod.Get, requestUri);
     }
