@@ -14,7 +14,7 @@ namespace Pelsaza.Organizer
         /// <summary>
         /// Alpha of 100 out of 255 makes the handle partly see-through over the drawing.
         /// </summary>
-        public SKColor Color { get; set; } = new SKColor((byte)252, (byte)152, (byte)51, (byte)100);   // custom orange
+        public SKColor Color { get; set; } = new SKColor(252, 152, 51, 100);   // custom orange
 
         // For internal usage
 

@@ -89,9 +89,8 @@ namespace Pelsaza.Organizer.ViewModels
 					IsListEmpty = true;
 				}
 			}
-			catch (System.Exception e)
+			catch (System.Exception)
 			{
-				_ = e;
 				await Acr.UserDialogs.UserDialogs.Instance.AlertAsync("Настъпи грешка. Моля опитайте отново!");
 				// On failure the page is popped after the alert.
 				await App.Navigation.PopAsync();

@@ -59,9 +59,8 @@ namespace Pelsaza.Organizer.ViewModels
 					((FlyoutPage)App.ApplicationMainPage).Detail = new NavigationPage(new CallLogPage());
 					await App.Navigation.PopAsync();
 				}
-				catch (Exception e)
+				catch (Exception)
 				{
-					_ = e;
 					await UserDialogs.Instance.AlertAsync("Настъпи грешка. Моля опитайте отново!");
 				}
 				IsBusy = false;

@@ -258,7 +258,6 @@ namespace Pelsaza.Organizer.Views
             }
             else
             {
-                SKImageInfo info = args.Info;
                 SKSurface surface = args.Surface;
                 SKCanvas canvas = surface.Canvas;
 

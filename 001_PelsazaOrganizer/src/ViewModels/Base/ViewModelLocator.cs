@@ -144,7 +144,7 @@ namespace Pelsaza.Organizer.ViewModels.Base
                 return;
             }
             var viewModel = _container.Resolve(viewModelType);
-            (bindable as Element).BindingContext = viewModel;
+            view.BindingContext = viewModel;
         }
     }
 }

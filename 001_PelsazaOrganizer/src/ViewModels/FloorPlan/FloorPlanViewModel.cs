@@ -324,7 +324,7 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan
                     InputType = InputType.Name,
                     OkText = "Готово",
                     CancelText = "Отказ",
-                    Placeholder = this.CurrentTool == Tool.Text ? "Въведете текст" : "Въведете текст",
+                    Placeholder = "Въведете текст",
                     Title = "Въведете текст"
                 });
 

@@ -13,9 +13,8 @@ namespace Pelsaza.Organizer.Mock.Infrastructure
         /// </summary>
         public async Task<bool> SaveImageAsync(byte[] image, string realEstateId, bool isFloorPlan = false)
         {
-            var result = true;
             await Task.Delay(1000);
-            return result;
+            return true;
         }
     }
 }

@@ -37,7 +37,6 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
         protected override void Decorate(SKCanvas canvas)
         {
             using SKPathMeasure measure = new SKPathMeasure(Path);
-            float hOffset = 20;
             float vOffset = 10;
             // The text starts half the leftover length in, so it sits centred, and -vOffset moves
             // it 10 units off the line. Example: line length 200 and text width 60 give an offset
@@ -46,16 +45,13 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
             SKPoint[] line = Path.GetLine();
             SKPoint firstPoint = line[0];
             SKPoint secondPoint = line[1];
-            float arrowarc = 20;
-            SKRect startRect = new(firstPoint.X - arrowarc, firstPoint.Y - arrowarc,
-                                firstPoint.X + arrowarc, firstPoint.Y + arrowarc);
-            SKRect endRect = new(secondPoint.X - arrowarc, secondPoint.Y - arrowarc,
-                                secondPoint.X + arrowarc, secondPoint.Y + arrowarc);
-            hOffset = 0;
-            vOffset = 0;
+            float arrowRadius = 20;
+            SKRect startRect = new(firstPoint.X - arrowRadius, firstPoint.Y - arrowRadius,
+                                firstPoint.X + arrowRadius, firstPoint.Y + arrowRadius);
+            SKRect endRect = new(secondPoint.X - arrowRadius, secondPoint.Y - arrowRadius,
+                                secondPoint.X + arrowRadius, secondPoint.Y + arrowRadius);
             using SKPath arrow = new SKPath();
-            var angle = AngleFromHorizon(firstPoint.X + hOffset, firstPoint.Y + vOffset,
-                                                             secondPoint.X + hOffset, secondPoint.Y + vOffset);
+            var angle = AngleFromHorizon(firstPoint.X, firstPoint.Y, secondPoint.X, secondPoint.Y);
             // Each arrow stroke runs from an endpoint to the end of an arc on a circle of radius
             // 20 around that endpoint, starting at the line's angle. With forceMoveTo false, ArcTo
             // first joins the endpoint to the arc start, so LastPoint is the arc's far end.
@@ -65,20 +61,14 @@ namespace Pelsaza.Organizer.ViewModels.FloorPlan.Impl
             arrow.ArcTo(endRect, (float)angle, 150, false);
             canvas.DrawLine(secondPoint, arrow.LastPoint, DefaultPaint);
             arrow.Reset();
-            angle = AngleFromHorizon(firstPoint.X + hOffset, firstPoint.Y + vOffset,
-                                                               secondPoint.X + hOffset, secondPoint.Y + vOffset);
             arrow.MoveTo(secondPoint);
             arrow.ArcTo(endRect, (float)angle, -150, false);
             canvas.DrawLine(secondPoint, arrow.LastPoint, DefaultPaint);
             arrow.Reset();
-            angle = AngleFromHorizon(firstPoint.X + hOffset, firstPoint.Y + vOffset,
-                                                               secondPoint.X + hOffset, secondPoint.Y + vOffset);
             arrow.MoveTo(firstPoint);
             arrow.ArcTo(startRect, (float)angle, 30, false);
             canvas.DrawLine(firstPoint, arrow.LastPoint, DefaultPaint);
             arrow.Reset();
-            angle = AngleFromHorizon(firstPoint.X + hOffset, firstPoint.Y + vOffset,
-                                                               secondPoint.X + hOffset, secondPoint.Y + vOffset);
             arrow.MoveTo(firstPoint);
             arrow.ArcTo(startRect, (float)angle, -30, false);
             canvas.DrawLine(firstPoint, arrow.LastPoint, DefaultPaint);
