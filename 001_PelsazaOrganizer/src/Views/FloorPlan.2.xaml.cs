@@ -31,7 +31,7 @@ namespace Pelsaza.Organizer.Views
                 VerticalOptions = LayoutOptions.FillAndExpand,
             };
 
-            // 模式按鈕
+            // A tool button: its icon, with a transparent button over it
             Grid createModeButton(string iconText, IValueConverter colorConverter, string enabledPath, EventHandler clicked, LayoutOptions vertical, LayoutOptions horizontal)
             {
                 var iconLabel = new MaterialIconLabel
@@ -76,7 +76,7 @@ namespace Pelsaza.Organizer.Views
                 return cell;
             }
 
-            #region 畫布
+            #region Canvas
             canvasGrid = new Grid
             {
                 BackgroundColor = Color.White,
@@ -97,7 +97,7 @@ namespace Pelsaza.Organizer.Views
                 Constraint.RelativeToParent(parent => parent.Height * 1));
             #endregion
 
-            #region 下方工具列
+            #region Bottom toolbar
             var bottomStack = new StackLayout { Orientation = StackOrientation.Horizontal };
             bottomStack.Children.Add(createModeButton("\uE913", new FloorPlanColorConverter(), "SelectButtonEnabled", SelectClicked, LayoutOptions.CenterAndExpand, LayoutOptions.Center));
             bottomStack.Children.Add(createModeButton("\uE14C", new FloorPlanDeleteColorConverter(), "DeleteButtonEnabled", DeleteClicked, LayoutOptions.CenterAndExpand, LayoutOptions.Center));
@@ -125,7 +125,7 @@ namespace Pelsaza.Organizer.Views
                 Constraint.RelativeToParent(parent => parent.Height * 0.92));
             #endregion
 
-            #region 側邊工具列
+            #region Side toolbar
             var sideStack = new StackLayout { Orientation = StackOrientation.Vertical };
             sideStack.Children.Add(createModeButton("\uE3C6", new FloorPlanColorConverter(), "RoomButtonEnabled", RoomClicked, LayoutOptions.Center, LayoutOptions.CenterAndExpand));
             sideStack.Children.Add(createModeButton("\uE228", new FloorPlanColorConverter(), "WindowsButtonEnabled", WindowsClicked, LayoutOptions.Center, LayoutOptions.CenterAndExpand));
