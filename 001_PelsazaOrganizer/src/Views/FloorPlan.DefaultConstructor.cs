@@ -11,7 +11,7 @@ namespace Pelsaza.Organizer.Views
 
         public FloorPlan()
         {
-            // Builds the page in code (FloorPlan.2.xaml.cs); this must run before any named element is used.
+            // Builds the page in code (FloorPlan.Layout.cs); this must run before any named element is used.
             InitializeComponent();
         }
     }
