@@ -41,7 +41,7 @@ namespace Pelsaza.Organizer.Tests
         private static string PhotoFile()
         {
             var path = Path.Combine(Phone.AppDataFolder, "camera.jpg");
-            File.Copy(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "001_PelsazaOrganizer", "src", "Media", "erp.jpg"), path, true);
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "Pelsaza.Organizer", "Media", "erp.jpg"), path, true);
             return path;
         }
 
